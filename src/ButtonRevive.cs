@@ -51,7 +51,7 @@ public class ButtonRevive : MonoBehaviour
 
     public void Hide()
     {
-        GetComponent<Button>().interactable = true;
+        GetComponent<Button>().interactable = false;
         iTween.Stop(this.GO_Container);
         // Always runs from 1 down to 0 over 0.2 s, so a Hide during the pop-in jumps to full size
         // before shrinking.

@@ -88,7 +88,7 @@ public class Character : MonoBehaviour
 		}
 	}
 
-	public virtual void EnterFrame(float v){}
+	public virtual void EnterFrame(float v = 0f){}
 
 	public float CharDirection
 	{

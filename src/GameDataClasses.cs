@@ -633,7 +633,7 @@ public class DataPlayer
       {
         GameAnalyticsSDK.GameAnalytics.NewProgressionEvent
             (
-                GameAnalyticsSDK.GAProgressionStatus.Start,
+                GameAnalyticsSDK.GAProgressionStatus.Complete,
                 "Level_" + LevelString, score
             );
       }
@@ -961,7 +961,7 @@ public class DataLevel
     {
       startValue = i * scaleLine;
       endValue = (i + 1) * scaleLine;
-      if ((startValue < percent) && (percent <= endValue))
+      if ((startValue < percent) && (percent <= endValue || i == _arrayTowers.Count - 1))
       {
         for (int j = i; j < _arrayTowers.Count; j++)
         {

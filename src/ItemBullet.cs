@@ -23,8 +23,8 @@ public class ItemBullet : MonoBehaviour{
 
 	private BulletState _state = BulletState.PASSIVE;
 	/// <summary>
-	/// Set through SetChestID; a Body or Head overlap with a character whose charID matches is
-	/// ignored, so a bullet passes through its own shooter.
+	/// Set through SetChestID. A Body or Head overlap with a character on the shooter's side
+	/// (CanHit, by the bullet's tag) is ignored, so a bullet passes through its own shooter.
 	/// </summary>
 	private Chars _charID;
 	private Spells _spellID;
@@ -154,7 +154,7 @@ public class ItemBullet : MonoBehaviour{
 			GameObject go = collision.gameObject.transform.parent.parent.gameObject;
 			Character chr = go.GetComponent<Character>();
 			// Overlap with the shooter's own body is skipped and the bullet stays active.
-			if(_charID == chr.charID){
+			if(!CanHit(collision.gameObject)){
 				return;
 			}
 			EnableVisual(false);
@@ -177,7 +177,7 @@ public class ItemBullet : MonoBehaviour{
 		if(collision.tag == "Head"){
 			GameObject go = collision.gameObject.transform.parent.parent.gameObject;
 			Character chr = go.GetComponent<Character>();
-			if(_charID == chr.charID){
+			if(!CanHit(collision.gameObject)){
 				return;
 			}
 

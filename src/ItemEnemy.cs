@@ -141,7 +141,7 @@ public class ItemEnemy : Character{
             ItemAudioSource iaSource = ManagerSounds.GetItemAudioSource(_soundIDShoot);
             if (iaSource != null)
             {
-                if (iaSource.state != AudioState.NONE)
+                if (iaSource.state != ItemAudioState.NONE)
                 {
                     float timeSoundIn = (float)iaSource.dataSound.sound.length - iaSource.source.time;
                     iaSource.StopSound(timeSoundIn);
@@ -282,7 +282,7 @@ public class ItemEnemy : Character{
 		SceneGame.Instance.CallBackEnemy("Hit", this);
 	}
 
-	public override void EnterFrame(float v){
+	public override void EnterFrame(float v = 0f){
 		if(this.charState != CharState.IDLE){
 			return;
 		}

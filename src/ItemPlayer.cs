@@ -559,7 +559,7 @@ public class ItemPlayer : Character
         }
     }
 
-    public override void EnterFrame(float v) {
+    public override void EnterFrame(float v = 0f) {
         if (charState != CharState.IDLE) {
             return;
         }

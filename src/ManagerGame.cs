@@ -1662,7 +1662,7 @@ public class ManagerGame : MonoBehaviour
 				DataSpell dataSpell = GetSpellByID(spellID);
 				dataSpell.Open();
 			}
-			else if (dataPrice.rewardType == RewardTypes.Boost)
+			else if (dataPrice.rewardType == RewardTypes.PERMANENT)
 			{
 				// Only the four permanent boost values map to a boost; any other value leaves this
 				// null and nothing is granted.

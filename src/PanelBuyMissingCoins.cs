@@ -111,7 +111,8 @@ public class PanelBuyMissingCoins : MonoBehaviour
                 _boostView = null;
             }
         } else if(missingCoinsType == MissingCoinsType.REVIVE) {           
-            // The coin display is refreshed before Revive runs.
+            // The revive price is paid and the coin display refreshed before Revive runs.
+            ManagerGame.Instance.Player.SubCoins(ManagerGame.Instance.ReviveCoins);
             PanelCoins.Instance.UpdateContent(true);
             SceneGame.Instance.Revive();
         }       

@@ -12,7 +12,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 //-------------------------
-public class PanelChars : SceneBase
+public partial class PanelChars : SceneBase
 {
     #region Inspector
     [SerializeField] private CanvasGroup GO_BuyButtons;

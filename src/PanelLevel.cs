@@ -72,6 +72,7 @@ public class PanelLevel : MonoBehaviour {
                 GameObject gameObject = Instantiate(prefabChest, GO_ContainerChests.transform);
                 gameObject.transform.localPosition = new Vector3(num * (float)dataTower.TowerIndex, 0f, 0f);
                 ItemChestOnLine component = gameObject.GetComponent<ItemChestOnLine>();
+                component.SetChest(chestID);
                 // Taken chests are dimmed to alpha 0.65, and untaken ones are fully opaque.
                 if (dataTower.ChestTaken) {
                     component.canvasGroup.alpha = 0.65f;
@@ -107,6 +108,7 @@ public class PanelLevel : MonoBehaviour {
                 GameObject gameObject = Instantiate(prefabChest, GO_ContainerChests.transform);
                 gameObject.transform.localPosition = new Vector3(num * (float)dataTower.TowerIndex, 0f, 0f);
                 ItemChestOnLine component = gameObject.GetComponent<ItemChestOnLine>();
+                component.SetChest(chestID);
                 if (dataTower.ChestTaken) {
                     component.canvasGroup.alpha = 0.65f;
                 } else {
@@ -320,7 +322,7 @@ public class PanelLevel : MonoBehaviour {
         float a = component.color.a;
         component.color = new Color(color.r, color.g, color.b, a);
         Image component2 = PlayerCurrent.GetComponent<Image>();
-        a = component.color.a;
+        a = component2.color.a;
         component2.color = new Color(color.r, color.g, color.b, a);
     }
 }

@@ -342,6 +342,7 @@ public class PanelLocations: SceneBase
 		Debug.Log("FadeOutButtons - 3");
 		// The buttons fade out before the scroll snaps to the previous location with tasks.
 		FadeOutButtons();
+		_isFadingOutDistanceReached = true;
 
 		_scrollLocations.SnapToPrevLocationWithTasks();
 
@@ -351,6 +352,7 @@ public class PanelLocations: SceneBase
 	public void Trigger_ButtonClick_SnapToNextLocationWithTasks()
 	{
 		FadeOutButtons();
+		_isFadingOutDistanceReached = true;
 
 		_scrollLocations.SnapToNextLocationWithTasks();
 

@@ -34,11 +34,11 @@ public class PanelSpells : SceneBase
 
 	private void OnEnable()
 	{
-		// Selecting the current Shop.Spell again brings SelectedSpell in line with the spell just
-		// spawned, before the name, buttons and lock read it.
+		// SelectedSpell is brought in line with the spell just spawned, before the name, buttons
+		// and lock read it.
 		var spell = Shop.Spell;
 		SpawnSpell(spell);
-		Shop.SelectSpell(spell);
+		Shop.SelectedSpell = spell;
 		SetSpellName();
 		SetButtonsActiveState(false);
 		UpdateButtons();

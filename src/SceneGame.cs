@@ -666,7 +666,7 @@ public class SceneGame : MonoBehaviour {
         Panel_Level.Show();
 
         UI_Game.SetActive(true);
-        if (background.gameObject.name != "Background_Sea") { 
+        if (dataLocation.LocationID != "Sea") { 
             Image_Shadow.SetActive(true); 
         }
         sceneFinish.Show();
@@ -772,7 +772,7 @@ public class SceneGame : MonoBehaviour {
                     winCoins = ManagerGame.Instance.GetWinCoins(HitPlace.BONUS);
                     // Example: base bonus 10, multiplier 1.5 and a shotCount of 2 give 10 × 2.25 =
                     // 22.5 coins, then times x2Value.
-                    int shotCount = _headShots - (int) ManagerParams.HeadShootBonus + 1;
+                    int shotCount = _headShots - ManagerGame.Instance.BonusStartAt + 1;
                     float coinFloat = winCoins * Mathf.Pow(ManagerGame.Instance.BonusMult, shotCount);
                     coinFloat *= x2Value;
 

@@ -326,7 +326,7 @@ public class ScrollItemLocation : MonoBehaviour
 			}
 
 			// The chest sprite is set for any task state except ChestID0.
-			if (dataTaskLive.ChestID != ChestIDs.ChestID0)
+			if (dataTaskLive.ChestID != Chests.NO)
 			{
 				Image_TaskChestIcon.sprite = ManagerResources.GetSpriteByName("Chests/Images", "chest_" + ManagerGame.Instance.ChestIDToIndex(dataTaskLive.ChestID));
 			}
@@ -337,7 +337,7 @@ public class ScrollItemLocation : MonoBehaviour
 	{
 		// When another location is selected, only this glow changes, switching off; the other
 		// visuals stay as they were.
-		GO_Glow.SetActive(_location == location && _location.ProductState == ProductStates.Opened);
+		GO_Glow.SetActive(_location == Shop.SelectedLocation && _location.ProductState == ProductStates.Opened);
 
 		if (_location == location)
 		{

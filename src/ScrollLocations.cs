@@ -361,7 +361,7 @@ public class ScrollLocations : MonoBehaviour
 
         if (Input.touchCount == 1)
         {
-            _pointerPos = Input.GetTouch(0).position;
+            _scrollStartPointerPos = _pointerPos = Input.GetTouch(0).position;
         }
     }
 
