@@ -1,0 +1,21 @@
+/*
+ * One leg of a coin's flight: the point to reach, the starting speed (share of the leg per second)
+ * and the speed lost on each frame of the leg. ItemCoin takes a chain of these as waypoints.
+ */
+using System;
+using UnityEngine;
+
+[Serializable]
+public class DataCoinMove
+{
+	public Vector3 point;
+	public float speed;
+	public float damp;
+
+	public DataCoinMove(Vector3 point, float speed, float damp)
+	{
+		this.point = point;
+		this.speed = speed;
+		this.damp = damp;
+	}
+}

@@ -1,0 +1,6 @@
+/*
+ * Namespace named by `using PartialCore;` in several scripts. Nothing lives in it.
+ */
+namespace PartialCore
+{
+}
