@@ -43,7 +43,9 @@ public class CoinParticles : MonoBehaviour
 		{
 			Vector3 burst = from + new Vector3(Random.Range(-burstRadius, burstRadius), Random.Range(-burstRadius, burstRadius), 0f);
 			// Later coins start their flight a little faster, so they land one after another.
-			GetCoin().Activate(from, new DataCoinMove(burst, burstSpeed, burstDamp), new DataCoinMove(to, flySpeed + i * 0.1f, flyDamp));
+			GetCoin().Activate(from,
+				new DataCoinMove { point = burst, speed = burstSpeed, damp = burstDamp },
+				new DataCoinMove { point = to, speed = flySpeed + i * 0.1f, damp = flyDamp });
 		}
 	}
 

@@ -11,11 +11,4 @@ public class DataCoinMove
 	public Vector3 point;
 	public float speed;
 	public float damp;
-
-	public DataCoinMove(Vector3 point, float speed, float damp)
-	{
-		this.point = point;
-		this.speed = speed;
-		this.damp = damp;
-	}
 }

@@ -962,6 +962,8 @@ public class SceneGame : MonoBehaviour {
         if (gameState == default(GameState) || gameState == GameState.FINISH) {
             return;
         }
+        // Active boosts count down while the run is on.
+        ManagerGame.Instance.Player.EnterFrame();
 
         if (gameState == GameState.START) {
             float moveX = MoveSpeed * Time.deltaTime;

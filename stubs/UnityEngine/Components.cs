@@ -16,11 +16,7 @@ namespace UnityEngine
 
 		float Elapsed => _playedAt < 0 ? 0f : (float)(Engine.Time - _playedAt);
 		public bool isPlaying => _playedAt >= 0 && clip != null && (loop || Elapsed < clip.length);
-		public float time
-		{
-			get => !isPlaying ? 0f : loop && clip.length > 0 ? Elapsed % clip.length : Elapsed;
-			set { if (isPlaying) _playedAt = Engine.Time - value; }
-		}
+		public float time => !isPlaying ? 0f : loop && clip.length > 0 ? Elapsed % clip.length : Elapsed;
 	}
 
 	/// <summary>No controller or clips run: triggers are recorded, and the host or a test sets the state the

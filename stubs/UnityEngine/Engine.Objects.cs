@@ -64,7 +64,6 @@ namespace UnityEngine
 			{
 				if (type == typeof(Renderer)) type = typeof(SpriteRenderer);
 				else if (type == typeof(Collider2D)) type = typeof(CircleCollider2D);
-				if (type.IsAbstract || type == typeof(Component) || type == typeof(Behaviour) || type == typeof(MonoBehaviour)) return null;
 				if (typeof(Transform).IsAssignableFrom(type)) return Placeholder(name, owner, true).transform;
 				bool game = typeof(MonoBehaviour).IsAssignableFrom(type) && IsGameType(type);
 				if (game)
@@ -72,6 +71,7 @@ namespace UnityEngine
 						if (go.InScene)
 							foreach (var c in go._components)
 								if (type.IsInstanceOfType(c) && !c._destroyed) return c;
+				if (type.IsAbstract || type == typeof(Component) || type == typeof(Behaviour) || type == typeof(MonoBehaviour)) return null;
 				// A game behaviour's stand-in object stays inactive, so its Awake runs only if someone shows it.
 				return AddComponent(Placeholder(name, owner, !game), type);
 			}
