@@ -68,7 +68,8 @@ namespace UnityEngine
 				if (b._started && b._onEnabled && b.IsAlive) Send(b, "Update");
 			foreach (var co in _coroutines.ToArray())
 				if (!co._done && !(co._wait is WaitForEndOfFrame) && Ready(co)) Step(co);
-			OnFrame?.Invoke();
+			try { OnFrame?.Invoke(); }
+			catch (Exception e) { LogException(e); }
 			foreach (var co in _coroutines.ToArray())
 				if (!co._done && co._wait is WaitForEndOfFrame) Step(co);
 			_coroutines.RemoveAll(c => c._done);
