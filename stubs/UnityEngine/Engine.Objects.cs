@@ -13,6 +13,10 @@ namespace UnityEngine
 		const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 		static readonly Dictionary<Assembly, bool> _gameAssemblies = new Dictionary<Assembly, bool>();
 		static int _fillDepth;
+		static readonly HashSet<(Component, string)> _none = new HashSet<(Component, string)>();
+
+		/// <summary>Stand-in only: the scene file holds None in this reference field of a component it builds, so loading leaves it null.</summary>
+		public static void SetNone(Component component, string field) => _none.Add((component, field));
 
 		// Game (and test) code: assemblies built against the stand-ins, not the stand-ins or the framework.
 		static bool IsGameType(Type t)
@@ -44,7 +48,7 @@ namespace UnityEngine
 			{
 				for (var t = target.GetType(); t != null && IsGameType(t); t = t.BaseType)
 					foreach (var f in t.GetFields(Fields))
-						if (IsSerialized(f) && f.GetValue(target) == null)
+						if (IsSerialized(f) && f.GetValue(target) == null && !(target is Component tc && _none.Contains((tc, f.Name))))
 						{
 							var value = MakeValue(f.FieldType, f.Name, owner);
 							if (value != null) f.SetValue(target, value);

@@ -109,6 +109,7 @@ namespace UnityEngine
 			FrameCount = 0;
 			Time = 0;
 			Resources.Clear();
+			_none.Clear();
 			Input.SetTouches();
 			Application.Reset();
 		}
