@@ -14,26 +14,8 @@ public class MenuTests : GameTest
 	/// <summary>Loads the menu with the models it shows, as the art's prefabs give them (with the child points the screens find).</summary>
 	static void LoadMenuWithModels()
 	{
+		Prefabs.Register();
 		LoadMenu();
-		foreach (var id in Enum.GetNames(typeof(Chars))) Prefab("Chars/Prefabs/ItemChar_" + id, "Point_Bottom");
-		foreach (var id in Enum.GetNames(typeof(Wands))) Prefab("Wands/Shop/Prefabs/Wand_" + id, "Point_Target").AddComponent<SpriteRenderer>();
-		foreach (var id in Enum.GetNames(typeof(Spells))) Prefab("Spells/Spell_Core_Prefabs/spell_core_" + id, "Core");
-		foreach (var location in ManagerGame.Instance.arrayLocations)
-		{
-			var icon = Prefab("Locations/Shop/Prefabs/Icon_" + location.LocationID, "icon");
-			icon.AddComponent<ParticlePack>();
-			icon.transform.Find("icon").gameObject.AddComponent<SpriteRenderer>();
-		}
-	}
-
-	static GameObject Prefab(string path, string child)
-	{
-		var go = new GameObject(path.Substring(path.LastIndexOf('/') + 1));
-		go.SetActive(false);
-		new GameObject(child).transform.SetParent(go.transform, false);
-		Resources.Register(path, go);
-		go.SetActive(true);
-		return go;
 	}
 
 	/// <summary>A first run: the menu, its splash ended, the quiz answered for the given school and the hero screen opened.</summary>
@@ -205,7 +187,6 @@ public class MenuTests : GameTest
 		Assert.False(Field<GameObject>(tiles[0], "GO_Glow").activeSelf);
 		Assert.True(Field<GameObject>(tiles[2], "GO_Lock").activeSelf);
 
-		Prefabs.Register();
 		((PanelLocations)ScreenOf(AppScene.LOCATIONS)).Trigger_ButtonClick_PlayOrDefend();
 		Assert.True(Engine.RunUntil(() => Engine.FindAll<SceneGame>().Any(), 60));
 		Assert.Equal(AppScene.GAME, ManagerApp.currentSceneID);

@@ -1,9 +1,9 @@
 // The engine assets a game run (and the hero screen before it) loads through Resources, built as
 // the project's prefab files would hold them, with the child names and components the game's code
 // finds: location backgrounds with their stands and music, characters, wands (in game and in the
-// shop), spells with their bullets, cores and shot sounds, and the lightning effect. Each is built
-// inactive (so no message runs while building), registered, then set active, so its copies wake
-// as prefab copies do.
+// shop), spells with their bullets, cores and shot sounds, the lightning effect and the locations'
+// shop icons. Each is built inactive (so no message runs while building), registered, then set
+// active, so its copies wake as prefab copies do.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -103,6 +103,9 @@ public static class Prefabs
 			}
 		Asset("Locations/Prefabs/Background_" + id, background);
 		Resources.Register("Music/fx_loc_bkgr_" + id, new AudioClip { name = "fx_loc_bkgr_" + id, length = 60 });
+		var icon = Root("Icon_" + id).AddComponent<ParticlePack>();
+		Child(icon.transform, "icon").gameObject.AddComponent<SpriteRenderer>();
+		Asset("Locations/Shop/Prefabs/Icon_" + id, icon);
 	}
 
 	static void Char(Chars id, string body)
