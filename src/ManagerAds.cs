@@ -1,5 +1,5 @@
 /*
- * Ads. No ad network is built in: the banner is only a flag and a log line, and a rewarded ad
+ * Ads. No ad network is built in: the banner is only a log line, and a rewarded ad
  * counts as watched at once. adsOn is false for good once RemoveAds ran (kept in PlayerPrefs
  * "AdsRemoved"); the banner is not shown then. Made on first use when the scene has none.
  */
@@ -24,8 +24,6 @@ public class ManagerAds : MonoBehaviour
 		}
 	}
 
-	public bool BannerShown { get; private set; }
-
 	public bool adsOn
 	{
 		get { return PlayerPrefs.GetInt(KeyAdsRemoved) == 0; }
@@ -39,13 +37,11 @@ public class ManagerAds : MonoBehaviour
 	public void ShowBanner()
 	{
 		if (!adsOn) return;
-		BannerShown = true;
 		Debug.Log("ManagerAds: banner shown");
 	}
 
 	public void HideBanner()
 	{
-		BannerShown = false;
 		Debug.Log("ManagerAds: banner hidden");
 	}
 
