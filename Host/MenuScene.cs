@@ -21,7 +21,7 @@ public static partial class Scenes
 	{
 		BuildCamera();
 		var managers = BuildManagers();
-		managers.AddComponent<ManagerServer>();
+		managers.AddComponent<ManagerServer>().settingsID = "com.game";
 		managers.AddComponent<ManagerPlugin>();
 		BuildCanvasPanels();
 
@@ -35,7 +35,7 @@ public static partial class Scenes
 			ItemScreen<PanelWands, ScrollItemWand>(canvas, AppScene.WANDS, 1),
 			ItemScreen<PanelSpells, ScrollItemSpell>(canvas, AppScene.SPELLS, 2),
 			Locations(canvas),
-			Screen<SceneBase>(canvas, AppScene.CHESTS),
+			ChestsScreen(canvas),
 			BoostsScreen(canvas),
 			BankScreen(canvas),
 			Quiz(canvas),
@@ -54,6 +54,7 @@ public static partial class Scenes
 		{
 			var tab = buttons[i] = Add<ButtonTab>("ButtonTab_" + Tabs[i], tabBar.transform);
 			tab.sceneID = Tabs[i];
+			tab.Text_NameSelected = Add<Text>("Text_NameSelected", tab.transform, false);
 			tab.gameObject.AddComponent<Button>().onClick.AddListener(() => tabBar.Trigger_ButtonClick_SelectTab(tab));
 		}
 		Set(tabBar, "_arrayButtonTabs", buttons);
@@ -63,10 +64,11 @@ public static partial class Scenes
 		Set(tabBar, "_animatorNotEnoughCurrency", alert);
 		Set(panels, "panelUpper", upper.gameObject);
 		Set(panels, "panelTabs", tabBar.gameObject);
+		Set(panels, "GO_SpecialOffer", Obj("GO_SpecialOffer", canvas, false));
 
 		Add<PanelDoorMenu>("Panel_DoorMenu", canvas);
 		Add<ButtonAds>("Button_Ads", canvas);
-		Add<ButtonOther>("Button_Other", canvas);
+		Add<ButtonOther>("Button_Other", canvas).fadeSpeed = 0.5f;
 		var settings = Add<PanelSettings>("Panel_Settings", canvas, false);
 		Set(settings, "Slider_BackgroundMusic", Switch(settings, "Slider_BackgroundMusic", settings.Trigger_ButtonClick_ToggleBackgroundMusic));
 		Set(settings, "Slider_SoundFX", Switch(settings, "Slider_SoundFX", settings.Trigger_ButtonClick_ToggleSoundFX));
@@ -109,6 +111,20 @@ public static partial class Scenes
 	{
 		foreach (var name in new[] { "GO_BuyWithCoins", "GO_BuyWithCrystals", "GO_BuyWithCrystalsOnly" })
 			Set(screen, name, Add<Text>(name, screen.transform).gameObject);
+	}
+
+	/// <summary>The chests screen: a tile a chest of the catalogue, whose buttons select that chest and buy it with coins or crystals.</summary>
+	static SceneBase ChestsScreen(Transform canvas)
+	{
+		var screen = Screen<SceneBase>(canvas, AppScene.CHESTS);
+		foreach (var chest in Prefabs.Data.GetProperty("Chests").EnumerateArray())
+		{
+			var id = Enum.Parse<Chests>(chest.GetProperty("chestID").GetString());
+			var tile = Obj("ChestTile_" + id, screen.transform).transform;
+			ClickButton("Button_BuyWithCoins", tile, () => { Shop.SelectChest(Shop.GetChestById(id)); Shop.BuyChestWithCoins(); });
+			ClickButton("Button_BuyWithCrystals", tile, () => { Shop.SelectChest(Shop.GetChestById(id)); Shop.BuyChestWithCrystals(); });
+		}
+		return screen;
 	}
 
 	static PanelLocations Locations(Transform canvas)

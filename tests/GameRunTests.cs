@@ -11,10 +11,9 @@ public class GameRunTests : GameTest
 	static DataPlayer Player => ManagerGame.Instance.Player;
 	static ItemEnemy Front => Game._arrayItemEnemy[0];
 
-	/// <summary>Registers the run's prefabs, makes a new player in the menu and goes through the doors to the first duel.</summary>
+	/// <summary>Makes a new player in the menu and goes through the doors to the first duel.</summary>
 	static void StartRun(bool tutorialDone = true, string locationID = null)
 	{
-		Prefabs.Register();
 		if (tutorialDone) PlayerPrefs.SetInt("TutorialDone", 1);
 		LoadMenu();
 		if (Player.CharID == Chars.NONE) ManagerGame.Instance.CreatePlayer(Schools.SCHOOL_1);

@@ -22,13 +22,11 @@ public abstract class GameTest
 			foreach (var field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
 				if (!field.IsLiteral && !field.IsInitOnly && !type.IsGenericTypeDefinition)
 					Statics[field] = field.GetValue(null);
-		Scenes.Register();
 	}
 
 	protected GameTest()
 	{
-		Engine.Reset();
-		foreach (var pair in Statics) pair.Key.SetValue(null, pair.Value);
+		Restart();
 		PlayerPrefs.DeleteAll();
 		GameAnalyticsSDK.GameAnalytics.Events.Clear();
 		AndroidJavaObject.Calls.Clear();
@@ -42,11 +40,12 @@ public abstract class GameTest
 		Engine.RunFrames(frames);
 	}
 
-	/// <summary>Restarts the game: a new play, with the saved PlayerPrefs kept.</summary>
+	/// <summary>Restarts the game: a new play of the start's scenes and assets, with the saved PlayerPrefs kept.</summary>
 	protected static void Restart()
 	{
 		Engine.Reset();
 		foreach (var pair in Statics) pair.Key.SetValue(null, pair.Value);
+		Scenes.Register();
 	}
 
 	/// <summary>Ends the splash as its clip would.</summary>

@@ -11,17 +11,10 @@ using Xunit;
 
 public class MenuTests : GameTest
 {
-	/// <summary>Loads the menu with the models it shows, as the art's prefabs give them (with the child points the screens find).</summary>
-	static void LoadMenuWithModels()
-	{
-		Prefabs.Register();
-		LoadMenu();
-	}
-
 	/// <summary>A first run: the menu, its splash ended, the quiz answered for the given school and the hero screen opened.</summary>
 	static PanelQuiz FirstRun(params int[] answers)
 	{
-		LoadMenuWithModels();
+		LoadMenu();
 		EndSplash();
 		var quiz = (PanelQuiz)PanelsManager.Instance.currentScene;
 		quiz.Trigger_ButtonClick_StartQuiz();
@@ -72,7 +65,7 @@ public class MenuTests : GameTest
 		Assert.False(quiz.gameObject.activeSelf);
 
 		Restart();
-		LoadMenuWithModels();
+		LoadMenu();
 		EndSplash();
 		Assert.Equal(AppScene.HEROES, ManagerApp.currentSceneID);
 		Assert.Equal(Chars.warlock, Shop.Character.CharID);
@@ -211,7 +204,7 @@ public class MenuTests : GameTest
 		Assert.Equal(-1, ManagerSounds.PlayEffect("fx_buttonclick"));
 
 		Restart();
-		LoadMenuWithModels();
+		LoadMenu();
 		EndSplash();
 		Assert.Equal(0, ManagerSounds.GetItemAudioSource("music").source.volume);
 		settings = Engine.FindAll<PanelSettings>().Single();

@@ -74,13 +74,14 @@ public class ServerTests : GameTest
 	}
 
 	[Fact]
-	public void TheSettingsDownloadStoresRateAndInterstitialKeysAndTakesOthersStateOnlyFromANewerVersion()
+	public void TheMenusSettingsDownloadStoresRateAndInterstitialKeysAndTakesOthersStateOnlyFromANewerVersion()
 	{
 		PlayerPrefs.SetInt("version", 2);
 		using (var web = new SettingsServer { Body = Settings(3, true, 2, true, 30, 60) })
 		{
-			var server = AddServer("game-7");
-			Assert.Equal(new[] { "/games/settings/game-7" }, web.Paths);
+			LoadMenu();
+			var server = ManagerServer.Instance;
+			Assert.Equal(new[] { "/games/settings/com.game" }, web.Paths);
 			Assert.Equal(new[] { 1, 2, 3, 1, 1, 30, 60 }, Stored());
 
 			web.Body = Settings(3, false, 5, false, 45, 90);

@@ -16,7 +16,6 @@ public class ShopTests : GameTest
 	/// <summary>Starts the menu with a new player past the quiz; the splash ends on the heroes screen.</summary>
 	static void OpenMenu(Action beforeSplashEnds = null)
 	{
-		Prefabs.Register();
 		LoadMenu();
 		PlayerPrefs.SetInt("IsQuizCompleted", 1);
 		beforeSplashEnds?.Invoke();
@@ -58,7 +57,7 @@ public class ShopTests : GameTest
 	}
 
 	[Fact]
-	public void BuyingACharacterWandSpellLocationAndChestTakesThePriceOpensAndEquipsThemAndShowsTheBoughtChest()
+	public void BuyingACharacterWandSpellAndLocationTakesThePriceOpensAndEquipsThem()
 	{
 		OpenMenu();
 		Player.AddCoins(1000 - Player.Coins);
@@ -83,17 +82,33 @@ public class ShopTests : GameTest
 
 		Shop.BuyProductWithCoins(sea); // an opened product is not sold again
 		Assert.Equal(450, Player.Coins);
+	}
 
-		Shop.SelectChest(Shop.GetChestById(Chests.SILVER));
-		Shop.BuyChestWithCoins();
-		Assert.Equal(300, Player.Coins);
-		Assert.Equal(Chests.SILVER, Player.GetLastChest().ChestID);
-		Assert.Equal(ChestWonType.Buy, Player.GetLastChest().WonType);
+	[Fact]
+	public void AChestTilesButtonsBuyItWithCoinsThroughTheExchangeOrWithCrystalsAndShowTheBoughtChest()
+	{
+		OpenMenu();
+		OpenTab(AppScene.CHESTS);
+		Player.AddCoins(200 - Player.Coins);
+		Player.AddCrystals(30 - Player.Crystals);
+		var tile = PanelsManager.Instance.currentScene.transform.Find("ChestTile_SILVER");
+
+		tile.Find("Button_BuyWithCoins").GetComponent<Button>().onClick.Invoke();
+		Assert.Equal((50, 1, Chests.SILVER, ChestWonType.Buy), (Player.Coins, Player.GetWonChestsCount(), Player.GetLastChest().ChestID, Player.GetLastChest().WonType));
 		Assert.False(ChestPanel.gameObject.activeSelf);
 		WaitForChestPanel();
 		Assert.Same(Player.GetLastChest(), Field<DataWonChest>(ChestPanel, "_dataWonChest"));
 		Assert.Equal(AppScene.NONE, ManagerApp.currentSceneID);
 		Assert.True(Field<GameObject>(ChestPanel, "GO_TapToOpen").activeSelf);
+
+		tile.Find("Button_BuyWithCoins").GetComponent<Button>().onClick.Invoke();
+		var exchange = CanvasPanels.Instance.Panel_BuyMissingCoins;
+		Assert.Equal((true, 1), (exchange.gameObject.activeSelf, Player.GetWonChestsCount()));
+		exchange.Trigger_ButtonClick_BuyMissingCoins();
+		Assert.Equal((20, 0, 2), (Player.Crystals, Player.Coins, Player.GetWonChestsCount()));
+
+		tile.Find("Button_BuyWithCrystals").GetComponent<Button>().onClick.Invoke();
+		Assert.Equal((5, 3, Chests.SILVER), (Player.Crystals, Player.GetWonChestsCount(), Player.GetLastChest().ChestID));
 	}
 
 	[Fact]

@@ -1,9 +1,9 @@
-// The engine assets a game run (and the hero screen before it) loads through Resources, built as
-// the project's prefab files would hold them, with the child names and components the game's code
+// The engine assets the game loads through Resources (the menu's screens and a game run), built as
+// the project's prefab files would hold them (no art), with the child names and components the game's code
 // finds: location backgrounds with their stands and music, characters, wands (in game and in the
 // shop), spells with their bullets, cores and shot sounds, the lightning effect and the locations'
 // shop icons. Each is built inactive (so no message runs while building), registered, then set
-// active, so its copies wake as prefab copies do.
+// active, so its copies wake as prefab copies do. The start registers them with its scenes.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -13,9 +13,10 @@ using UnityEngine;
 
 public static class Prefabs
 {
-	static readonly JsonElement Data = JsonDocument.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources", "Data", "Data.json"))).RootElement;
+	/// <summary>The catalogue, Resources/Data/Data.json.</summary>
+	public static readonly JsonElement Data = JsonDocument.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources", "Data", "Data.json"))).RootElement;
 
-	/// <summary>The location ids of the catalogue, for a theory over locations.</summary>
+	/// <summary>The location ids of the catalogue.</summary>
 	public static IEnumerable<object[]> LocationIDs =>
 		Data.GetProperty("Locations").EnumerateArray().Select(l => new object[] { l.GetProperty("locationID").GetString() });
 
