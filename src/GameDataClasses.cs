@@ -129,6 +129,20 @@ public class DataWonChest
     PlayerPrefs.DeleteKey("WonChest_Data_" + _index);
   }
 
+  /// <summary>
+  /// Moves this chest's keys to the given index, as DataPlayer.RemoveWonChest closes the gap of a
+  /// removed chest.
+  /// </summary>
+  public void MoveToIndex(int index)
+  {
+    string dataString = PlayerPrefs.GetString("WonChest_Data_" + _index);
+    ClearAll();
+    _index = index;
+    PlayerPrefs.SetString("WonChest_WonType_" + index, _wonType.ToString());
+    PlayerPrefs.SetString("WonChest_ChestID_" + index, _chestID.ToString());
+    PlayerPrefs.SetString("WonChest_Data_" + index, dataString);
+  }
+
   public int Index
   {
     get
@@ -415,13 +429,17 @@ public class DataPlayer
   }
 
   /// <summary>
-  /// Clears the chest's own keys, drops it from the list and saves the shorter count. The remaining
-  /// chests keep their stored indexes.
+  /// Clears the chest's own keys, drops it from the list and saves the shorter count. The chests
+  /// after it move down one index, so the stored indexes stay 0 to WonChests-1.
   /// </summary>
   public void RemoveWonChest(DataWonChest dataWonChest)
   {
     dataWonChest.ClearAll();
     _arrayDataWonChest.Remove(dataWonChest);
+    for (int i = dataWonChest.Index; i < _arrayDataWonChest.Count; i++)
+    {
+      _arrayDataWonChest[i].MoveToIndex(i);
+    }
     PlayerPrefs.SetInt("WonChests", _arrayDataWonChest.Count);
 
     if (ManagerGame.CallBackUpdateChestCount != null)

@@ -29,7 +29,7 @@ public class GameMusic : MonoBehaviour
             {
                 return;
             }
-            clip = Instantiate(Resources.Load("Music/fx_loc_bkgr_" + location)) as AudioClip;
+            clip = Resources.Load("Music/fx_loc_bkgr_" + location) as AudioClip;
             if (clip == null)
             {
                 return;

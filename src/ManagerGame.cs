@@ -20,8 +20,8 @@ public class ManagerGame : MonoBehaviour
 	public static int gameStage = 0;
 
 	/// <summary>
-	/// Filled only in InitContent with the characters whose "inShop" flag was set at load;
-	/// UpdateData can change that flag on a character but never rebuilds this list.
+	/// Filled in InitContent with the characters whose "inShop" flag is set, and filled again by
+	/// UpdateData after it changes the flags.
 	/// </summary>
 	public List<DataChar> arrayCharsShop;
 	public List<DataChar> arrayCharsAll;
@@ -881,8 +881,8 @@ public class ManagerGame : MonoBehaviour
 	/// <summary>
 	/// Seconds are measured from 1970 on the local clock and saved to "LastTimeStemp" on every
 	/// call. A stored value of 0, as on first launch, rolls tasks at once; otherwise tasks reroll
-	/// and the current-level data is cleared only when today's 04:00 falls after the last stamp and
-	/// before now.
+	/// and the current-level data is cleared only when the last 04:00 before now falls after the
+	/// last stamp.
 	/// </summary>
 	private void CheckContentRefresh()
 	{
@@ -900,6 +900,10 @@ public class ManagerGame : MonoBehaviour
 			// Example: last stamp at 23:00 yesterday and now 10:00 today puts 04:00 between them,
 			// so tasks reroll; at 03:00 today, 04:00 has not arrived yet, so nothing changes.
 			DateTime refreshTime = new DateTime(now.Year, now.Month, now.Day, 4, 0, 0, DateTimeKind.Local);
+			if (now < refreshTime)
+			{
+				refreshTime = refreshTime.AddDays(-1);
+			}
 			TimeSpan refreshSpan = refreshTime.Subtract(new DateTime(1970, 1, 1, 0, 0, 0));
             
 			if (lastTimeStemp == 0 || (lastTimeStemp < refreshSpan.TotalSeconds && refreshSpan.TotalSeconds < span.TotalSeconds))
@@ -1045,7 +1049,7 @@ public class ManagerGame : MonoBehaviour
 
 	/// <summary>
 	/// Applies a server JSON string with the same layout as the bundled data, but only when its
-	/// version is above the stored one; the stored version is raised before anything is applied.
+	/// version is above the stored one; the stored version is raised once all of it is applied.
 	/// Existing objects are found by ID and changed in place, so references held elsewhere stay
 	/// valid.
 	/// </summary>
@@ -1059,8 +1063,6 @@ public class ManagerGame : MonoBehaviour
 		{
 			return;
 		}
-
-		PlayerPrefs.SetFloat("DataVersion", version);
 
 		char[] charSeparators = new char[] { '_' };
 		Chests chestID;
@@ -1194,6 +1196,15 @@ public class ManagerGame : MonoBehaviour
 			character.SetData((string)x["name"], x["level"].AsInt, x["priceInCoins"].AsInt, x["priceInCristals"].AsInt, (bool)x["inShop"].AsBool);
 		}
 
+		arrayCharsShop.Clear();
+		foreach (DataChar x in arrayCharsAll)
+		{
+			if (x.InShop)
+			{
+				arrayCharsShop.Add(x);
+			}
+		}
+
 		DataLevel level;
 		JSONArray chests;
 
@@ -1269,6 +1280,8 @@ public class ManagerGame : MonoBehaviour
 		this._winCoinsBonusStartAt = gameParams["WinCoinsBonusStartAt"].AsInt;
 		this._winCoinsBonusMult = gameParams["WinCoinsBonusMult"].AsFloat;
 		this._reviveCoins = gameParams["ReviveCoins"].AsInt;
+
+		PlayerPrefs.SetFloat("DataVersion", version);
         
 		// The whole accepted update is written to the log.
 		Debug.Log(jsonString);
@@ -1478,8 +1491,8 @@ public class ManagerGame : MonoBehaviour
 
 	/// <summary>
 	/// Picks an ad chest by weight. With weights 10 and 30, rand falls in 0..39; the first chest is
-	/// returned for 0..10 and the second for 11..39. NONE is returned only when the list is empty,
-	/// and with all weights at 0 the first entry always wins.
+	/// returned for 0..9 and the second for 10..39. NONE is returned when the list is empty or all
+	/// weights are 0.
 	/// </summary>
 	public Chests GetRandomChestForAd()
 	{
@@ -1497,7 +1510,7 @@ public class ManagerGame : MonoBehaviour
 		{
 			total += _arrayDataChestsForAds[i].possibility;
 
-			if (rand <= total)
+			if (rand < total)
 			{
 				return _arrayDataChestsForAds[i].chestID;
             }

@@ -121,8 +121,12 @@ public class ManagerPlugin : MonoBehaviour
 
 	public static void FlashLightOn(bool bl)
 	{
+		// The torch is on while the camera is held, so it is toggled only when it is off.
 		if (bl)
-			_instance.ToggleAndroidFlashlight();
+		{
+			if (_instance._camera == null)
+				_instance.ToggleAndroidFlashlight();
+		}
 		else
 			_instance.ReleaseAndroidJavaObjects();
 	}

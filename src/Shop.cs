@@ -164,9 +164,9 @@ public class Shop
     {
         var character = Character;
 
-        // Nothing changes when the current character's wand is NONE or is already the given wand.
+        // Nothing changes when the given wand is NONE or is already the character's wand.
         // The wand is stored on the character, so each character keeps its own equipped wand.
-        if (character.CurrentWandID == Wands.NONE || wand.WandID == character.CurrentWandID)
+        if (wand.WandID == Wands.NONE || wand.WandID == character.CurrentWandID)
         {
             return;
         }

@@ -62,6 +62,23 @@ public class CatalogueTests : GameTest
 	}
 
 	[Fact]
+	public void AWonChestOpenedBeforeTheLastLeavesTheOthersInOrderForTheNextChestAndTheNextStart()
+	{
+		LoadMenu();
+		var player = Game.Player;
+		player.AddChestForBuy(Chests.SILVER);
+		player.AddChestForBuy(Chests.GOLD);
+		player.AddChestForLevel(Chests.PURPLE, 2, 50f);
+		player.RemoveWonChest(player.GetChestAt(0));
+		player.AddChestForBuy(Chests.SILVER);
+
+		RestartMenu();
+		player = Game.Player;
+		Assert.Equal(new[] { Chests.GOLD, Chests.PURPLE, Chests.SILVER }, Enumerable.Range(0, player.GetWonChestsCount()).Select(i => player.GetChestAt(i).ChestID));
+		Assert.Equal((ChestWonType.Level, 2, 50f), (player.GetChestAt(1).WonType, player.GetChestAt(1).Level, player.GetChestAt(1).ChestPercent));
+	}
+
+	[Fact]
 	public void DailyTasksGiveOpenedLocationsATaskForThePlayersLevelKeptThroughTheDayAndRerolledAfterFourOClock()
 	{
 		LoadMenu();
@@ -81,12 +98,6 @@ public class CatalogueTests : GameTest
 		RestartMenu();
 		school = LiveTask("School");
 		station = LiveTask("Station");
-		if (DateTime.Now.Hour < 4)
-		{
-			// Today's 04:00 has not come yet, so the game keeps yesterday's tasks until it has.
-			Assert.Equal(TaskState.FINISHED, school.State);
-			return;
-		}
 		Assert.Equal((TaskState.IDLE, Chars.ghost, 0, 5, Chests.GOLD), (school.State, school.EnemyID, school.EnemyCount, school.EnemyTotalCount, school.ChestID));
 		Assert.Equal((TaskState.IDLE, Chars.goblin, 6, Chests.GOLD), (station.State, station.EnemyID, station.EnemyTotalCount, station.ChestID));
 	}

@@ -97,7 +97,7 @@ public class GameRunTests : GameTest
 		StartRun();
 		Assert.IsType<SchoolBackground>(Game.background);
 		Assert.Equal("Background_School(Clone)", Game.background.name);
-		Assert.Equal("fx_loc_bkgr_School(Clone)", GameMusic.Instance.source.clip.name);
+		Assert.Same(Resources.Load("Music/fx_loc_bkgr_School"), GameMusic.Instance.source.clip);
 		Assert.True(GameMusic.Instance.source.isPlaying);
 
 		var stand = Field<ItemStand>(Game.itemPlayer, "_itemStand");

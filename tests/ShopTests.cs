@@ -85,6 +85,17 @@ public class ShopTests : GameTest
 	}
 
 	[Fact]
+	public void AWandBoughtForACharacterWithNoWandEquippedIsEquipped()
+	{
+		OpenMenu();
+		Player.AddCrystals(100);
+		Shop.Character.CurrentWandID = Wands.NONE;
+		var willow = Shop.GetWandById(Wands.willow);
+		Shop.BuyProductWithCrystals(willow);
+		Assert.Equal((80, ProductStates.Opened, willow), (Player.Crystals, willow.ProductState, Shop.Wand));
+	}
+
+	[Fact]
 	public void AChestTilesButtonsBuyItWithCoinsThroughTheExchangeOrWithCrystalsAndShowTheBoughtChest()
 	{
 		OpenMenu();
