@@ -57,6 +57,8 @@ public class BackCover : MonoBehaviour
 		if (instance != null)
 		{
 			if (!instance.inAction) instance.StartDestruction();
+			// Still fading in: the fade turns round and ends in the destruction.
+			else instance._direction = -1;
 		}
 	}
 

@@ -68,6 +68,10 @@ public class BoostView : MonoBehaviour
 		Image_Glow.gameObject.GetComponent<CanvasGroup>().alpha = 0;
 	}
 
+	private void OnDestroy() {
+		CanvasPanels.OnPermanentBoostPurchased -= OnPermanentBoostPurchased;
+	}
+
 	private void OnEnable() {
 		//update timer if boost is activated and if it is not permanent boost
 		if(_boost != null && _boost.State == BoostState.ACTIVE && !_boost.IsPermanent) {

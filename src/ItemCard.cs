@@ -38,8 +38,9 @@ public class ItemCard : MonoBehaviour
 	/// </summary>
 	public void ToDefault()
 	{
-		// Shows and enables the tap button that the previous flip hid, and hides leftover
-		// particles, so the card can be tapped for the next chest.
+		// Shows and enables the tap button that the previous flip hid, and hides the reward face
+		// and leftover particles, so the card can be tapped for the next chest.
+		GO_Price.SetActive(false);
 		Button_OpenCard.gameObject.SetActive(true);
 		Button_OpenCard.interactable = true;
 		EnableCard();

@@ -73,11 +73,17 @@ public class PanelSpecialOffer : MonoBehaviour
 	IEnumerator LoadBackgroundImageCoroutine()
 	{
 		// Waits for the download to finish, then wraps the whole texture in a sprite with a
-		// centred pivot.
+		// centred pivot. A failed download keeps the current background.
 		Texture2D tex = new Texture2D(0, 0);
 		WWW www = new WWW(_imageURL);
 		yield return www;
+		if (!string.IsNullOrEmpty(www.error))
+		{
+			www.Dispose();
+			yield break;
+		}
 		tex = www.texture;
+		www.Dispose();
 		Sprite sprite = Sprite.Create(tex, new Rect(0.0f, 0.0f, tex.width, tex.height), new Vector2(0.5f, 0.5f));
 		Image_Background.sprite = sprite;
 	}

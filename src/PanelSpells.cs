@@ -201,11 +201,11 @@ public class PanelSpells : SceneBase
 	private void SetSpellName()
 	{
 		// The name is split on spaces. For example, a two-word name fills both labels. A name of
-		// one word, or of three or more words, sets only the left label, and the right one keeps
-		// its previous text.
+		// one word, or of three or more words, sets only the left label, and the right one is
+		// cleared.
 		var nameParts = Shop.SelectedSpell.Name.Split(' ');
 		Text_SpellName_LeftPart.text = nameParts[0];
-		if(nameParts.Length == 2) Text_SpellName_RightPart.text = nameParts[1];
+		Text_SpellName_RightPart.text = nameParts.Length == 2 ? nameParts[1] : string.Empty;
 	}
 
 	public void Trigger_ButtonClick_GoBack()

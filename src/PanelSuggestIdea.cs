@@ -77,5 +77,6 @@ public class PanelSuggestIdea : MonoBehaviour
 			});
 			Debug.Log("Form upload complete!");
 		}
+		www.Dispose();
 	}
 }

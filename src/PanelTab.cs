@@ -3,8 +3,8 @@
  * static events, and OnDestroy removes them. These keep the location and character icons and the
  * new-items badge current, and show a fading not-enough-currency alert. A tab click highlights the
  * tab, closes PanelDoorMenu, and switches the scene through PanelsManager after the doors' closing
- * time. The alert timer and the delayed scene switch are both coroutines on this component, so
- * StopAllCoroutines in either path cancels the other.
+ * time. The alert timer and the delayed scene switch are both coroutines on this component; the
+ * alert restarts only its own timer, and a tab switch stops both.
  */
 using System.Collections;
 using System.Collections.Generic;
@@ -109,10 +109,10 @@ public class PanelTab : MonoBehaviour {
 		_animatorNotEnoughCurrency.SetTrigger("FadeIn");		
 		GO_NotEnoughCurrency.GetComponentInChildren<Text>().text = "NOT ENOUGH COINS!";
 
-		// Restarts the one-second timer so repeated warnings stay visible. This also cancels a
-		// pending delayed tab switch.
-		StopAllCoroutines();
-		StartCoroutine(DisableNotEnoughAlertCoroutine());
+		// Restarts the one-second timer so repeated warnings stay visible. A pending delayed tab
+		// switch keeps running.
+		StopCoroutine("DisableNotEnoughAlertCoroutine");
+		StartCoroutine("DisableNotEnoughAlertCoroutine");
 
 		ManagerSounds.PlayEffect("fx_unavailable");
 	}
@@ -124,8 +124,8 @@ public class PanelTab : MonoBehaviour {
 		_animatorNotEnoughCurrency.SetTrigger("FadeIn");		
 		GO_NotEnoughCurrency.GetComponentInChildren<Text>().text = "NOT ENOUGH CRYSTALS!";		
 
-		StopAllCoroutines();
-		StartCoroutine(DisableNotEnoughAlertCoroutine());
+		StopCoroutine("DisableNotEnoughAlertCoroutine");
+		StartCoroutine("DisableNotEnoughAlertCoroutine");
 
 		ManagerSounds.PlayEffect("fx_unavailable");
 	}

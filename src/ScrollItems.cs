@@ -47,7 +47,8 @@ public class ScrollItems : MonoBehaviour
 
 	/// <summary>
 	/// Velocity from the previous idle Update, compared with the current one to detect that the
-	/// list is slowing.
+	/// list is slowing. A drag resets it, so the first idle Update after the release counts as
+	/// slowing even when the list was let go at rest.
 	/// </summary>
 	float                                               _prevScrollMagnitute;
 
@@ -174,7 +175,8 @@ public class ScrollItems : MonoBehaviour
                     OnItemSnapped();
 			}
 
-			// Updated only while idle, so a drag does not leave a stale comparison behind.
+			// Updated only while idle; OnScroll resets it during a drag, so a release is not
+			// compared with the velocity from before the drag.
 			_prevScrollMagnitute = scrollMagnitute;
 		}
 	}
@@ -221,6 +223,9 @@ public class ScrollItems : MonoBehaviour
 		_itemIndex = GetNearestToCenterItemIndex();
 
 		_scrollPager.UpdatePager(_itemIndex);
+
+		if (_isDragging)
+			_prevScrollMagnitute = float.MaxValue;
 
         CheckEnable();
 	}

@@ -415,6 +415,25 @@ public class MenuTests : GameTest
 	}
 
 	[Fact]
+	public void AListDraggedPartwayAndReleasedAfterHoldingStillSnapsBackOntoACard()
+	{
+		OpenHeroes();
+		var scroll = ScreenOf(AppScene.HEROES).GetComponentInChildren<ScrollRect>();
+		var aligned = scroll.content.anchoredPosition;
+		Input.SetTouches(new Touch { phase = TouchPhase.Began });
+		Engine.RunFrame();
+		scroll.content.anchoredPosition = aligned - new Vector2(100, 0);
+		scroll.onValueChanged.Invoke(scroll.content.anchoredPosition);
+		Input.SetTouches(new Touch { phase = TouchPhase.Stationary });
+		Engine.RunFrames(10);
+		Input.SetTouches(new Touch { phase = TouchPhase.Ended });
+		Engine.RunFrame();
+		Input.SetTouches();
+		Engine.RunFrames(40);
+		Assert.Equal(aligned.x, scroll.content.anchoredPosition.x, 3);
+	}
+
+	[Fact]
 	public void SuggestAnIdeaSendsNothingEmptyNeedsAConnectionAndBringsTheFormBackOnAFailedSend()
 	{
 		OpenHeroes();

@@ -232,6 +232,13 @@ public class ShopTests : GameTest
 		{
 			Assert.Equal(Chests.SILVER, Field<DataWonChest>(ChestPanel, "_dataWonChest").ChestID);
 			Assert.Equal(1, Player.GetWonChestsCount());
+			Assert.All(cards, card => Assert.False(Field<GameObject>(card, "GO_Price").activeSelf)); // the same cards, face down again
+			WaitForChestPanel();
+			Field<GameObject>(ChestPanel, "GO_OpenChest").GetComponent<Button>().onClick.Invoke();
+			Engine.RunFrames(20);
+			Field<Button>(cards[0], "Button_OpenCard").onClick.Invoke();
+			Engine.RunFrames(60);
+			Assert.Equal(new[] { 1f, 0.7f, 0.7f }, cards.Select(card => Field<CanvasGroup>(card, "_priceCanvasGroup").alpha));
 			return;
 		}
 		Assert.Equal(0, Player.GetWonChestsCount());
@@ -351,6 +358,10 @@ public class ShopTests : GameTest
 		Assert.Equal("PURCHASE SUCCESSFUL!", Status);
 		Assert.Contains("ScaleOut", panel.GetComponent<Animator>().Triggers);
 		Assert.Equal((true, false), (Field<GameObject>(view, "GO_Permanent").activeSelf, Field<GameObject>(view, "GO_Consumable").activeSelf));
+
+		Engine.LoadScene(PanelDoorGlobal.GameSceneName); // the boosts views go with the menu
+		Engine.RunFrames(5);
+		Assert.Null(CanvasPanels.OnPermanentBoostPurchased);
 	}
 
 	[Theory]

@@ -23,7 +23,7 @@ namespace UnityEngine
 	}
 
 	/// <summary>A GET started at once; yield it in a coroutine. Reading a result waits for the response.</summary>
-	public class WWW : CustomYieldInstruction
+	public class WWW : CustomYieldInstruction, IDisposable
 	{
 		readonly Task _task;
 		byte[] _bytes = new byte[0];
@@ -48,6 +48,8 @@ namespace UnityEngine
 		/// <summary>Null when the request succeeded.</summary>
 		public string error { get { _task.Wait(); return _error; } }
 		public string text { get { _task.Wait(); return Encoding.UTF8.GetString(_bytes); } }
+		/// <summary>No native download to release here.</summary>
+		public void Dispose() { }
 
 		/// <summary>Only the size is read (from a PNG header); other data gives the engine's 8x8 stand-in.</summary>
 		public Texture2D texture
@@ -72,7 +74,7 @@ namespace UnityEngine
 namespace UnityEngine.Networking
 {
 	/// <summary>A form POST (url-encoded, as WWWForm without files sends).</summary>
-	public class UnityWebRequest
+	public class UnityWebRequest : IDisposable
 	{
 		string _url;
 		WWWForm _form;
@@ -82,6 +84,8 @@ namespace UnityEngine.Networking
 		/// <summary>True when no response came (connection failed); an HTTP error status only sets error.</summary>
 		public bool isNetworkError { get; private set; }
 		public string error { get; private set; }
+		/// <summary>No native handlers to release here.</summary>
+		public void Dispose() { }
 
 		public AsyncOperation Send()
 		{
