@@ -26,10 +26,10 @@ public class HalloweenBackground : BaseBackground
 
     public override void Activate()
     {
+         // The moon's rest position is taken at the first Activate, before Update has moved it, so
+         // the bob keeps its centre after a stop and a later Activate.
+         if (backState == BackState.NONE) _defaultMoonPosition = Moon.localPosition;
         backState = BackState.MOVING;
-         // The moon's rest position is taken at each Activate, so the bob always centres on where
-         // the moon is at that moment.
-         _defaultMoonPosition = Moon.localPosition;
         _prefCameraX = 0f;
         Item_Bat.Activate();
     }

@@ -32,8 +32,10 @@ public class ItemBat : MonoBehaviour
         transform.position = positionFrom;
         timeValue = Random.Range(minTime, maxTime);
         active = true;
-        // Each Activate starts its own wait-and-fly chain, and coroutines stop if the object is
-        // deactivated.
+        // Each Activate ends an earlier wait-and-fly chain and its flight before starting its own,
+        // and coroutines stop if the object is deactivated.
+        StopAllCoroutines();
+        iTween.Stop(gameObject);
         StartCoroutine(DelayPlay(timeValue));
     }
 

@@ -242,14 +242,16 @@ public class ItemEnemy : Character{
 
 	public void Flip(){
 		_charDirection *= -1;
-		_goChar.transform.localScale = new Vector3(_goChar.transform.localScale.x * _charDirection, _goChar.transform.localScale.y, _goChar.transform.localScale.z);
+		_goChar.transform.localScale = new Vector3(_goChar.transform.localScale.x * -1f, _goChar.transform.localScale.y, _goChar.transform.localScale.z);
 	}
 
 	public override void Hit(BulletCallBack hitPlace, Spells spellID){
-		// Only an IDLE enemy reacts, so hits during death are ignored.
+		// Only an IDLE enemy reacts, so hits during death are ignored; the state leaves IDLE here,
+		// so a second hit before the delayed kill is ignored too.
 		if(this.charState != CharState.IDLE){
 			return;
 		}
+		this.charState = CharState.DEAD;
 		Debug.Log("spellID = " + spellID);
 		// Spell s16 shows a lightning strike first and delays the kill by 0.35 s.
 		if(spellID == Spells.s16){

@@ -213,8 +213,10 @@ public class ItemPlayer : Character
             }
         }
 
-        // The loop bound reads _additionalBullet again on each pass.
-        for (int i = 0; i < _itemSpell.countBullets + _additionalBullet; i++) {
+        // The bullet count is fixed here, as Shoot fixed the expected count, so a power-shot change
+        // mid-volley does not change it.
+        int countBullets = _itemSpell.countBullets + _additionalBullet;
+        for (int i = 0; i < countBullets; i++) {
             // Aim comes from the wand's world z rotation. When _charDirection is -1, 180 degrees
             // are added so the bullets fly the other way.
             float angleWand = _itemWand.transform.eulerAngles.z;
@@ -385,7 +387,7 @@ public class ItemPlayer : Character
     public void Flip()
     {
         _charDirection *= -1;
-        _goChar.transform.localScale = new Vector3(_goChar.transform.localScale.x * _charDirection, _goChar.transform.localScale.y, _goChar.transform.localScale.z);
+        _goChar.transform.localScale = new Vector3(_goChar.transform.localScale.x * -1f, _goChar.transform.localScale.y, _goChar.transform.localScale.z);
     }
 
     /// <summary>

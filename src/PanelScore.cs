@@ -31,6 +31,8 @@ public class PanelScore : MonoBehaviour {
         _isHiden = true;
         GO_Content.SetActive(false);
         iTween.Stop(GO_Content);
+        // A pulse stopped midway would leave the content enlarged, so its scale is reset.
+        GO_Content.transform.localScale = Vector3.one;
         // The timer tween is attached to this component's object, while the pulses are attached to
         // GO_Content.
         iTween.ValueTo(gameObject, iTween.Hash("from", 0f, "to", 1f, "time", time, "easetype", iTween.EaseType.linear, "onupdate", new Action<float>(delegate {

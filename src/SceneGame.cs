@@ -329,11 +329,13 @@ public class SceneGame : MonoBehaviour {
     }
 
     void TutorialEnemyRemove() {
-        // Unloads the tutorial enemy but keeps the reference, so Update keeps calling its
-        // EnterFrame.
+        // Unloads the tutorial enemy, returns it to the pool and drops the reference, so Update
+        // stops calling its EnterFrame and the next CreateEnemy reuses it.
         if (_itemEnemyTutorial != null) {
             _itemEnemyTutorial.RemoveStand();
             _itemEnemyTutorial.UnloadAll();
+            _arrayItemEnemyLib.Add(_itemEnemyTutorial);
+            _itemEnemyTutorial = null;
         }
         
     }

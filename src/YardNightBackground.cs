@@ -31,10 +31,10 @@ public class YardNightBackground : BaseBackground
 
 	public override void Activate()
 	{
-		backState = BackState.MOVING;
 		// Captures the moon's local rest position that Update bobs around, so Activate must come
-		// first.
-		_defaultMoonPosition = Moon.localPosition;
+		// first; only the first Activate takes it, before Update has moved the moon.
+		if(backState == BackState.NONE) _defaultMoonPosition = Moon.localPosition;
+		backState = BackState.MOVING;
 		_prefCameraX = 0f;
 	}
 

@@ -163,6 +163,25 @@ public class GameRunTests : GameTest
 	}
 
 	[Fact]
+	public void TwoBulletsOfAPowerShotLightningVolleyHittingTheEnemyBeforeItsDelayedKillPayAndCountOneKill()
+	{
+		StartRun();
+		Game.itemPlayer.LoadSpell(Spells.s16);
+		Player.AddTimeToBoost(Boosts.POWERSHOT, 1);
+		var enemy = Front;
+		int coins = Player.Coins;
+		var first = Shoot();
+		Assert.True(Engine.RunUntil(() => Engine.FindAll<ItemBullet>().Count(b => b.State == BulletState.ACTIVE) == 2, 10));
+		var second = Engine.FindAll<ItemBullet>().First(b => b.State == BulletState.ACTIVE && b != first);
+		first.gameObject.SendMessage("OnTriggerEnter2D", Part(enemy, "body"));
+		second.gameObject.SendMessage("OnTriggerEnter2D", Part(enemy, "body"));
+		Assert.True(Engine.RunUntil(() => Game.gameState == GameState.GAME, 200));
+		Assert.Equal(1, PlayerPrefs.GetInt("TotalKills"));
+		Assert.InRange(Player.Coins - coins, 3, 5);
+		Assert.Equal(1, Player.CurrentScore);
+	}
+
+	[Fact]
 	public void ATowersChestIsWonWhenItsEnemyFallsAndKillingEveryTowerLevelsUpWithTheLevelUpPanel()
 	{
 		StartRun();
