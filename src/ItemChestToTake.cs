@@ -6,7 +6,6 @@
  */
 using System;
 using UnityEngine;
-using PartialCore;
 
 public class ItemChestToTake : MonoBehaviour{
 	 

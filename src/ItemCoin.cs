@@ -6,7 +6,6 @@
  */
 using System.Collections.Generic;
 using UnityEngine;
-using PartialCore;
 
 public class ItemCoin : MonoBehaviour{
 

@@ -11,7 +11,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using PartialCore;
 
 public class ItemEnemy : Character{
 

@@ -3,7 +3,6 @@
  * reactivate it, and Trigger_Animation_Finish hides it.
  */
 using UnityEngine;
-using PartialCore;
 
 public class ItemLightning : MonoBehaviour{
 

@@ -7,7 +7,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System;
-using SplitSpells;
 using Random = UnityEngine.Random;
 
 public class PanelUpper : MonoBehaviour

@@ -8,7 +8,6 @@
  */
 using UnityEngine;
 using System.Collections;
-using SplitSpells;
 using UnityEngine.UI;
 
 public class PanelWands : SceneBase

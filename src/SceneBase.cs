@@ -3,7 +3,6 @@
  */
 using UnityEngine;
 using System;
-using SplitSpells;
 using Random = UnityEngine.Random;
 
 public class SceneBase : MonoBehaviour

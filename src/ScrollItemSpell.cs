@@ -8,7 +8,6 @@
  */
 using UnityEngine;
 using UnityEngine.UI;
-using SplitSpells;
 using UnityEngine.EventSystems;
 
 public class ScrollItemSpell : ScrollItem, IPointerClickHandler

@@ -7,7 +7,6 @@
  */
 using UnityEngine;
 using UnityEngine.UI;
-using SplitSpells;
 using UnityEngine.EventSystems;
 
 public class ScrollItemWand : ScrollItem, IPointerClickHandler

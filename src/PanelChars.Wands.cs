@@ -1,5 +1,5 @@
 /*
- * The second half of the characters screen: the background object, the raise of the new-items
+ * The characters screen's way to the wands: the background object, the raise of the new-items
  * event, and the button that opens the wands screen through PanelsManager. Selection, purchase
  * and button refreshes live in PanelChars.cs.
  */
@@ -8,7 +8,6 @@ using System.Collections;
 using UnityEngine.UI;
 using System;
 using System.Collections.Generic;
-using SplitSpells;
 using Random = UnityEngine.Random;
 
 public partial class PanelChars : SceneBase
