@@ -1,6 +1,6 @@
-// Menu jobs (GAPS §7 "Start/loading", "Menu screens", "Quiz", "Settings"): the start, the quiz, the
-// tab bar and doors, the item and location screens, settings, rating, feedback, ads and the rules
-// they rest on, each through the menu scene the start builds.
+// The menu: the start and loading, the quiz, the tab bar and doors, the item and location screens,
+// settings, rating, feedback, ads and the rules they rest on, each through the menu scene the start
+// builds.
 using System;
 using System.Linq;
 using System.Net;

@@ -1,7 +1,7 @@
-// Shop jobs (GAPS §7 "Shop and purchases", "Chests", "Boosts"): buying with coins, crystals or by
-// exchange, the bank, in-app products through the billing stand-in (unpaid unless a test pays), won
-// chests and their cards, boosts and the offers, each through the menu scene the start builds; then
-// the price, permanent-boost and chest-roll rules they rest on.
+// The shop, chests and boosts: buying with coins, crystals or by exchange, the bank, in-app products
+// through the billing stand-in (unpaid unless a test pays), won chests and their cards, boosts and the
+// offers, each through the menu scene the start builds; then the price, permanent-boost and chest-roll
+// rules they rest on.
 using System;
 using System.Linq;
 using UnityEngine;
