@@ -98,8 +98,7 @@ public static partial class Scenes
 		Set(items, "_prefabItem", card.transform);
 		var pager = Add<ScrollPager>("ScrollPager", screen.transform);
 		pager.gameObject.AddComponent<HorizontalLayoutGroup>();
-		var dot = Prefab<Image>("Dot", 20);
-		Set(pager, "_prefabDot", dot.gameObject);
+		Set(pager, "_prefabDot", Prefab<Image>("Dot", 20).gameObject);
 		Set(items, "_scrollPager", pager);
 		SetEnum(items, "_itemType", itemType);
 		SetEnum(pager, "_itemType", itemType);

@@ -17,8 +17,7 @@ namespace UnityEngine
 			string host = Environment.GetEnvironmentVariable("GAME_SERVER_HOST");
 			if (string.IsNullOrEmpty(host)) return url;
 			var parts = host.Split(':');
-			var b = new UriBuilder(url) { Scheme = "http", Host = parts[0], Port = parts.Length > 1 ? int.Parse(parts[1]) : 80 };
-			return b.Uri.ToString();
+			return new UriBuilder(url) { Scheme = "http", Host = parts[0], Port = parts.Length > 1 ? int.Parse(parts[1]) : 80 }.Uri.ToString();
 		}
 	}
 
