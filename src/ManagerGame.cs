@@ -233,7 +233,7 @@ public class ManagerGame : MonoBehaviour
 			{
 				charID = (Chars)Enum.Parse(typeof(Chars), (string)y["enemyID"]);
 
-				location.AddChar(charID, (int)y["possibility"].AsInt);
+				location.AddChar(charID, y["possibility"].AsInt);
 			}
 
 			arrayLocations.Add(location);
@@ -252,7 +252,7 @@ public class ManagerGame : MonoBehaviour
 		foreach (JSONNode x in parsedData["Spells"].AsArray)
 		{
 			spellID = (Spells)Enum.Parse(typeof(Spells), (string)x["spellID"]);
-			arraySpells.Add(DataSpell.Create(spellID, (string)x["name"], (int)x["level"].AsInt, (int)x["priceInCoins"].AsInt, (int)x["priceInCristals"].AsInt));
+			arraySpells.Add(DataSpell.Create(spellID, (string)x["name"], x["level"].AsInt, x["priceInCoins"].AsInt, x["priceInCristals"].AsInt));
 		}
 
 		#endregion spells
@@ -266,7 +266,7 @@ public class ManagerGame : MonoBehaviour
 		foreach (JSONNode x in parsedData["Wands"].AsArray)
 		{
 			wandID = (Wands)Enum.Parse(typeof(Wands), (string)x["wandID"]);
-			arrayWands.Add(DataWand.Create(wandID, (string)x["name"], (int)x["level"].AsInt, (int)x["priceInCoins"].AsInt, (int)x["priceInCristals"].AsInt));
+			arrayWands.Add(DataWand.Create(wandID, (string)x["name"], x["level"].AsInt, x["priceInCoins"].AsInt, x["priceInCristals"].AsInt));
 		}
 
 		_arrayDataShopCoins = new List<DataShopCoins>();
@@ -276,7 +276,7 @@ public class ManagerGame : MonoBehaviour
 		foreach (JSONNode x in parsedData["ShopCoins"].AsArray)
 		{
 			shopCoinsID = (ShopCoins)Enum.Parse(typeof(ShopCoins), (string)x["shopCoinsID"]);
-			_arrayDataShopCoins.Add(DataShopCoins.Create(shopCoinsID, (int)x["coins"].AsInt, (int)x["crystals"].AsInt));
+			_arrayDataShopCoins.Add(DataShopCoins.Create(shopCoinsID, x["coins"].AsInt, x["crystals"].AsInt));
 		}
 
 		#endregion wands
@@ -301,8 +301,8 @@ public class ManagerGame : MonoBehaviour
 			spellID = (Spells)Enum.Parse(typeof(Spells), (string)x["defaultSpellID"]);
 			schoolID = (Schools)Enum.Parse(typeof(Schools), (string)x["schoolID"]);
 
-			character = DataChar.Create(charID, wandID, spellID, schoolID, (string)x["name"],(int)x["level"].AsInt, (int)x["priceInCoins"].AsInt,
-				(int)x["priceInCristals"].AsInt, (bool)x["inShop"].AsBool);
+			character = DataChar.Create(charID, wandID, spellID, schoolID, (string)x["name"],x["level"].AsInt, x["priceInCoins"].AsInt,
+				x["priceInCristals"].AsInt, x["inShop"].AsBool);
 
 			if (character.InShop)
 			{
@@ -375,7 +375,7 @@ public class ManagerGame : MonoBehaviour
 		foreach (JSONNode x in parsedData["ChestsForAds"].AsArray)
 		{
 			chestID = (Chests)Enum.Parse(typeof(Chests), (string)x["chestID"]);
-			_arrayDataChestsForAds.Add(DataChestsForAds.Create(chestID, (int)x["possibility"].AsInt));
+			_arrayDataChestsForAds.Add(DataChestsForAds.Create(chestID, x["possibility"].AsInt));
 		}
         
         // Ad times are read as integers, so any fractional part in the data is not kept.
@@ -1193,7 +1193,7 @@ public class ManagerGame : MonoBehaviour
 		{
 			chiaID = (Chars)Enum.Parse(typeof(Chars), (string)x["charID"]);
 			character = this.GetCharByID(chiaID);
-			character.SetData((string)x["name"], x["level"].AsInt, x["priceInCoins"].AsInt, x["priceInCristals"].AsInt, (bool)x["inShop"].AsBool);
+			character.SetData((string)x["name"], x["level"].AsInt, x["priceInCoins"].AsInt, x["priceInCristals"].AsInt, x["inShop"].AsBool);
 		}
 
 		arrayCharsShop.Clear();
@@ -1249,7 +1249,7 @@ public class ManagerGame : MonoBehaviour
 		foreach (JSONNode x in parsedData["ChestsForAds"].AsArray)
 		{
 			chestID = (Chests)Enum.Parse(typeof(Chests), (string)x["chestID"]);
-			_arrayDataChestsForAds.Add(DataChestsForAds.Create(chestID, (int)x["possibility"].AsInt));
+			_arrayDataChestsForAds.Add(DataChestsForAds.Create(chestID, x["possibility"].AsInt));
 		}
         
         arrayAdTimes = new List<float>();
