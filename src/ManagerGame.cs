@@ -1187,12 +1187,11 @@ public class ManagerGame : MonoBehaviour
 		}
 
 		DataChar character;
-		Chars chiaID;
 
 		foreach (JSONNode x in parsedData["Chars"].AsArray)
 		{
-			chiaID = (Chars)Enum.Parse(typeof(Chars), (string)x["charID"]);
-			character = this.GetCharByID(chiaID);
+			charID = (Chars)Enum.Parse(typeof(Chars), (string)x["charID"]);
+			character = this.GetCharByID(charID);
 			character.SetData((string)x["name"], x["level"].AsInt, x["priceInCoins"].AsInt, x["priceInCristals"].AsInt, x["inShop"].AsBool);
 		}
 
@@ -1237,11 +1236,11 @@ public class ManagerGame : MonoBehaviour
 
 		foreach (JSONNode x in parsedData["Enemies"].AsArray)
 		{
-			chiaID = (Chars)Enum.Parse(typeof(Chars), (string)x["charID"]);
+			charID = (Chars)Enum.Parse(typeof(Chars), (string)x["charID"]);
 			wandID = (Wands)Enum.Parse(typeof(Wands), (string)x["wandID"]);
 			spellID = (Spells)Enum.Parse(typeof(Spells), (string)x["spellID"]);
 
-			this._arrayEnemies.Add(DataEnemy.Create(chiaID, wandID, spellID));
+			this._arrayEnemies.Add(DataEnemy.Create(charID, wandID, spellID));
 		}
         
 		_arrayDataChestsForAds = new List<DataChestsForAds>();       
