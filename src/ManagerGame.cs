@@ -1322,9 +1322,7 @@ public class ManagerGame : MonoBehaviour
 		}
 		else
 		{
-			DataLevel levelProjected = DataLevel.CreateCopyNext(level, dataLevelBiggest);
-
-			return levelProjected;
+			return DataLevel.CreateCopyNext(level, dataLevelBiggest);
 		}
 
 		return null;
@@ -1574,8 +1572,7 @@ public class ManagerGame : MonoBehaviour
 
 	public DataInAppAction GetSpecificSpecialOffer()
 	{
-		DataInAppAction dataInAppAction = GetRandomSpecialOffer();
-		return dataInAppAction;
+		return GetRandomSpecialOffer();
 	}
 
 	/// <summary>

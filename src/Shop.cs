@@ -567,8 +567,7 @@ public class Shop
         get 
         {
             // Goes through Character, so the equipped wand changes whenever the character does.
-            var wand = ManagerGame.Instance.GetWandByID(Character.CurrentWandID);
-            return wand;
+            return ManagerGame.Instance.GetWandByID(Character.CurrentWandID);
         }
     }
 
