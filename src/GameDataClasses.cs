@@ -485,8 +485,7 @@ public class DataPlayer
   {
     DataBoost dataBoost = GetBoostByID(boostID);
     dataBoost.AddMinutes((int)timeValue);
-    BoostState boostState = dataBoost.State;
-    if (boostState == BoostState.ACTIVE)
+    if (dataBoost.State == BoostState.ACTIVE)
     {
       if (callBackBoosts != null)
       {
@@ -890,8 +889,8 @@ public class DataLevel
   {
     DataLevel dataLevelNew = new DataLevel();
     dataLevelNew._level = level;
-    int kof = level - dataLevel.Level;
-    dataLevelNew.SetDataCopy(dataLevel.TowerCount + kof, dataLevel.ArrayDataChest);
+    int levelsPast = level - dataLevel.Level;
+    dataLevelNew.SetDataCopy(dataLevel.TowerCount + levelsPast, dataLevel.ArrayDataChest);
     return dataLevelNew;
   }
 
@@ -921,10 +920,10 @@ public class DataLevel
     // claim towers in level order, so a chest bumped forward by a collision never takes a slot
     // that an earlier-percent chest would need.
     DataLineChest chestTemp;
-    int exitValue = 1;
-    while (exitValue > 0)
+    int swaps = 1;
+    while (swaps > 0)
     {
-      exitValue = 0;
+      swaps = 0;
       for (int i = 0; i < _arrayDataChest.Count - 1; i++)
       {
         if (_arrayDataChest[i + 1].Percent < _arrayDataChest[i].Percent)
@@ -932,7 +931,7 @@ public class DataLevel
           chestTemp = _arrayDataChest[i];
           _arrayDataChest[i] = _arrayDataChest[i + 1];
           _arrayDataChest[i + 1] = chestTemp;
-          exitValue++;
+          swaps++;
         }
       }
     }
