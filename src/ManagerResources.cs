@@ -28,11 +28,11 @@ public static class ManagerResources
 
 	public static GameObject GetPrefabByName(string path, string name)
 	{
-		GameObject obj = Resources.Load<GameObject> (path + "/" + name);
+		GameObject prefab = Resources.Load<GameObject> (path + "/" + name);
 
-		if (obj != null)
+		if (prefab != null)
 		{
-			return obj;
+			return prefab;
 		}
 
 		Debug.LogErrorFormat("Prefab with name <b>{0}</b> not found in <b>{1}</b> folder", name, path);
@@ -42,11 +42,11 @@ public static class ManagerResources
 
 	public static Sprite GetSpriteByName(string path, string name)
 	{
-		Sprite obj = Resources.Load<Sprite> (path + "/" + name);
+		Sprite sprite = Resources.Load<Sprite> (path + "/" + name);
 
-		if (obj != null)
+		if (sprite != null)
 		{
-			return obj;
+			return sprite;
 		}
 
 		Debug.LogErrorFormat("Sprite with name <b>{0}</b> not found in <b>{1}</b> folder", name, path);
@@ -56,11 +56,11 @@ public static class ManagerResources
 
 	public static Sprite GetSpriteByPath(string path)
 	{
-		Sprite obj = Resources.Load<Sprite> (path);
+		Sprite sprite = Resources.Load<Sprite> (path);
 
-		if (obj != null)
+		if (sprite != null)
 		{
-			return obj;
+			return sprite;
 		}
 
 		Debug.LogErrorFormat("Sprite with path <b>{0}</b> not found", path);
