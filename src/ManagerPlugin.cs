@@ -119,10 +119,10 @@ public class ManagerPlugin : MonoBehaviour
 		}
 	}
 
-	public static void FlashLightOn(bool bl)
+	public static void FlashLightOn(bool on)
 	{
 		// The torch is on while the camera is held, so it is toggled only when it is off.
-		if (bl)
+		if (on)
 		{
 			if (_instance._camera == null)
 				_instance.ToggleAndroidFlashlight();
