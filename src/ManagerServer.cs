@@ -61,7 +61,7 @@ public class ManagerServer : MonoBehaviour
 					if(jsonNode["version"])
 					{
 						int version = jsonNode["version"].AsInt;
-						int temp_othersState = 0;
+						int serverOthersState = 0;
 
 						if(jsonNode["data"] != null)
 						{
@@ -74,7 +74,7 @@ public class ManagerServer : MonoBehaviour
 
 							if(jsonNodeData["othersState"] != null)
 							{
-								temp_othersState = jsonNodeData["othersState"].AsInt;
+								serverOthersState = jsonNodeData["othersState"].AsInt;
 							}
 
 							if(jsonNodeData["InterstitialAds"] != null)
@@ -88,7 +88,7 @@ public class ManagerServer : MonoBehaviour
 							if(PlayerPrefs.GetInt("version") < version)
 							{
 								PlayerPrefs.SetInt("version", version);
-								othersState = temp_othersState;
+								othersState = serverOthersState;
 							}
 							
 							PlayerPrefs.SetInt ("othersState", othersState);
