@@ -10,9 +10,7 @@ public class Common
     public static int TimeCurrent()
     {
         DateTime epochStart = new System.DateTime(1970, 1, 1, 0, 0, 0, System.DateTimeKind.Utc);
-        int cur_time = (int)(System.DateTime.UtcNow - epochStart).TotalSeconds;
-
-        return cur_time;
+        return (int)(System.DateTime.UtcNow - epochStart).TotalSeconds;
     }
 
     public static int SecondsElapsed(int t1)
@@ -26,9 +24,7 @@ public class Common
     public static double TimeCurrentMiliseconds()
     {
         DateTime epochStart = new System.DateTime(1970, 1, 1, 0, 0, 0, System.DateTimeKind.Utc);
-        double cur_time = (System.DateTime.UtcNow - epochStart).TotalMilliseconds;
-
-        return cur_time;
+        return (System.DateTime.UtcNow - epochStart).TotalMilliseconds;
     }
 
     public static double SecondsElapsedMiliseconds(double t1)
