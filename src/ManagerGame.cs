@@ -421,10 +421,10 @@ public class ManagerGame : MonoBehaviour
 
 		JSONNode mainData = parsedData["Main"];
 
-		JSONArray jsonObj = mainData["OpenedChars"].AsArray;
+		JSONArray arrayOpened = mainData["OpenedChars"].AsArray;
 		string str;
 
-		foreach (JSONNode x in jsonObj)
+		foreach (JSONNode x in arrayOpened)
 		{
 			// ToString on a string node gives the JSON text with its quotes, so splitting on the
 			// quote character and taking element 1 yields the bare name: "abc" in quotes splits
@@ -438,9 +438,9 @@ public class ManagerGame : MonoBehaviour
 			character.Open();
 		}
 
-		jsonObj = mainData["OpenedLocations"].AsArray;
+		arrayOpened = mainData["OpenedLocations"].AsArray;
 
-		foreach (JSONNode x in jsonObj)
+		foreach (JSONNode x in arrayOpened)
 		{
 			str = x.ToString();
 			location = GetLocationByID(str.Split('\"')[1]);
@@ -449,9 +449,9 @@ public class ManagerGame : MonoBehaviour
 
 		DataSpell spell;
 
-		jsonObj = mainData["OpenedSpells"].AsArray;
+		arrayOpened = mainData["OpenedSpells"].AsArray;
 
-		foreach (JSONNode x in jsonObj)
+		foreach (JSONNode x in arrayOpened)
 		{
 			str = x.ToString();
 			spell = GetSpellByID((Spells)Enum.Parse(typeof(Spells), str.Split('\"')[1]));
