@@ -232,32 +232,32 @@ public partial class PanelChars : SceneBase
                     GO_BuyButtons.interactable = true;
                 })));
 
-        DataChar charater = Shop.SelectedChar;
+        DataChar character = Shop.SelectedChar;
 
         // Order of cases: the locked rating hero gets only the rate button; an owned hero gets
         // Play; a hero above the player's level can be bought only with gems; otherwise both
         // prices are shown. Example: hero level 7, player level 5, difference 2, so only "UNLOCK
         // NOW " plus the gem price appears.
-        if (charater.ProductState == ProductStates.Closed && charater.CharID == ManagerGame.Instance.RateRewardCharId)
+        if (character.ProductState == ProductStates.Closed && character.CharID == ManagerGame.Instance.RateRewardCharId)
         {
            Button_RateGame.SetActive(true);
         }
-        else if (charater.ProductState == ProductStates.Opened)
+        else if (character.ProductState == ProductStates.Opened)
         {
             GO_Play.SetActive(true);
 
         }
-        else if (charater.Level - Shop.Player.Level > 0)
+        else if (character.Level - Shop.Player.Level > 0)
         {
             GO_BuyWithCrystalsOnly.SetActive(true); 
-            GO_BuyWithCrystalsOnly.GetComponentInChildren<Text>().text = "UNLOCK NOW " + charater.PriceInCrystals;
+            GO_BuyWithCrystalsOnly.GetComponentInChildren<Text>().text = "UNLOCK NOW " + character.PriceInCrystals;
         }
         else
         {
             GO_BuyWithCoins.SetActive(true);
             GO_BuyWithCrystals.SetActive(true);
-            GO_BuyWithCoins.GetComponentInChildren<Text>().text = charater.PriceInCoins.ToString();
-            GO_BuyWithCrystals.GetComponentInChildren<Text>().text = charater.PriceInCrystals.ToString();
+            GO_BuyWithCoins.GetComponentInChildren<Text>().text = character.PriceInCoins.ToString();
+            GO_BuyWithCrystals.GetComponentInChildren<Text>().text = character.PriceInCrystals.ToString();
         }
     }
 
