@@ -207,10 +207,10 @@ public class ScrollItemLocation : MonoBehaviour
 
 		// Keeps the tile active while its x lies between -0.9 and 1.2 scene widths. With a scene
 		// width of 10 that band runs from -9 to 12, so a tile at 13 is deactivated.
-		float xMax = - ManagerParams.SceneWidth * 0.9f;
-		float xMin = ManagerParams.SceneWidth * 1.2f;
+		float minX = - ManagerParams.SceneWidth * 0.9f;
+		float maxX = ManagerParams.SceneWidth * 1.2f;
 
-		if ((transform.position.x < xMax) || (xMin < transform.position.x)) {
+		if ((transform.position.x < minX) || (maxX < transform.position.x)) {
 			if (_active) {
 				_active = false;
 				gameObject.SetActive(false);
