@@ -223,7 +223,7 @@ public class ScrollItemLocation : MonoBehaviour
 		}
 	}
 
-	public void OnItemSnapped1()
+	public void OnSnapStarted()
 	{
 		// The lock shakes when the tile settles as the selected location but is still not opened.
 		if (_location == Shop.SelectedLocation && _location.ProductState != ProductStates.Opened)
@@ -232,7 +232,7 @@ public class ScrollItemLocation : MonoBehaviour
 		}
 	}
 
-	public void OnItemSnapped2()
+	public void OnSnapFinished()
 	{
 		if (_location == Shop.SelectedLocation && _location.DataLiveTask.State != TaskState.PASSIVE)
 		{

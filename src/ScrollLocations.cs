@@ -296,9 +296,9 @@ public class ScrollLocations : MonoBehaviour
         if (Shop.SelectedLocation.ProductState == ProductStates.Closed)
             ManagerSounds.PlayEffect("fx_locked", 0f, 0f, false);
 
-        // Runs on the currently selected card when the snap begins; OnItemSnapped2 runs on that
+        // Runs on the currently selected card when the snap begins; OnSnapFinished runs on that
         // card when the snap ends.
-        _items[_selectedItemIndex].GetComponent<ScrollItemLocation>().OnItemSnapped1();
+        _items[_selectedItemIndex].GetComponent<ScrollItemLocation>().OnSnapStarted();
     }
 
     public void SnapToItemInstantly(int itemIndex)
@@ -330,7 +330,7 @@ public class ScrollLocations : MonoBehaviour
         }
         _isSnapping = false;
 
-        _items[_selectedItemIndex].GetComponent<ScrollItemLocation>().OnItemSnapped2();
+        _items[_selectedItemIndex].GetComponent<ScrollItemLocation>().OnSnapFinished();
 
         if (OnItemSnapped != null)
             OnItemSnapped();
