@@ -36,11 +36,11 @@ public class PanelNotEnoughCoins : MonoBehaviour {
         }
         // The displayed coin amount is the sum of every price entry's value; entries of 100 and 50
         // show 150.
-        int num = 0;
+        int coins = 0;
         for (int i = 0; i < _dataInAppAction.ArrayDataPrice.Count; i++) {
-            num += _dataInAppAction.ArrayDataPrice[i].value;
+            coins += _dataInAppAction.ArrayDataPrice[i].value;
         }
-        Text_Coins.text = num.ToString();
+        Text_Coins.text = coins.ToString();
         DataInApp dataInApp = ManagerPurchase.Instance.GetDataInApp(_dataInAppAction.product);
         Text_Price.text = dataInApp.localizedPrice;
         Text_Header.text = InAppValue.GetInApp(_dataInAppAction.product).InAppName;

@@ -18,11 +18,11 @@ public class PanelNotEnoughCoinsForBoost : MonoBehaviour {
         ManagerPurchase.Instance.CallBack_OnPurchaseFailed += CallBack_OnPurchaseFailed;
         _dataInAppAction = ManagerGame.Instance.GetDataInAppAction(InAppProduct.REVIVE_PURCHASECOINS);
         // Adds the value of every price entry; entries of 200 and 100 show 300.
-        int num = 0;
+        int coins = 0;
         for (int i = 0; i < _dataInAppAction.ArrayDataPrice.Count; i++) {
-            num += _dataInAppAction.ArrayDataPrice[i].value;
+            coins += _dataInAppAction.ArrayDataPrice[i].value;
         }
-        Text_Coins.text = num.ToString();
+        Text_Coins.text = coins.ToString();
         DataInApp dataInApp = ManagerPurchase.Instance.GetDataInApp(_dataInAppAction.product);
         Text_Price.text = dataInApp.localizedPrice;
     }
