@@ -149,14 +149,14 @@ public class ScrollItemChar : ScrollItem, IPointerClickHandler {
     }
 
     private void UpdateQuestion() {
-        bool flag = false;
+        bool showQuestion = false;
         // The question mark shows for the same case as the black icon, except it is not limited to
         // heroes other than the rating reward.
         if (!IsOpened && LevelDifference > ManagerGame.Instance.CharLevelDiff) {
-            flag = true;
+            showQuestion = true;
         }
 
-        GO_Question.SetActive(flag);
+        GO_Question.SetActive(showQuestion);
     }
 
     public void OnPointerClick(PointerEventData eventData) {
