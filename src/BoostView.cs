@@ -133,8 +133,8 @@ public class BoostView : MonoBehaviour
 	public void AddMinuteAnim() {
 		Glow(1);
 
-		int dot_lit = DataBoost.TotalDots(_boost.CurrentTime);		
-		Transform imageTr = Images_Timedots[dot_lit].transform;
+		int litDots = DataBoost.TotalDots(_boost.CurrentTime);		
+		Transform imageTr = Images_Timedots[litDots].transform;
 
 		iTween.Stop(imageTr.gameObject);
 
@@ -166,11 +166,11 @@ public class BoostView : MonoBehaviour
 	private void UpdateTimerAndDots() {
 		Text_Time.text = DataBoost.FormatedTime(_boost.CurrentTime);
 	
-		int dot_lit = DataBoost.TotalDots(_boost.CurrentTime);
-		// Dot i is lit when i + 1 <= dot_lit. With dot_lit 3 and five dots, indexes 0–2 are gold
+		int litDots = DataBoost.TotalDots(_boost.CurrentTime);
+		// Dot i is lit when i + 1 <= litDots. With litDots 3 and five dots, indexes 0–2 are gold
 		// and 3–4 are dark.
 		for (int i = 0; i < Images_Timedots.Length; i++) {
-			if (i + 1 <= dot_lit) {
+			if (i + 1 <= litDots) {
 				Color lit = new Color(254f / 255f, 199f / 255f, 0 / 255f);
 				lit.a = 1f;
 				Images_Timedots[i].color = lit;
