@@ -23,10 +23,10 @@ public class ChestsCount : MonoBehaviour
             // that is at least 1.
             DataWonChest dataChest = ManagerGame.Instance.Player.GetChestAt(count - 1);
 
-            string prefabName = "chest_" + ManagerGame.Instance.ChestIDToIndex(dataChest.ChestID);
+            string spriteName = "chest_" + ManagerGame.Instance.ChestIDToIndex(dataChest.ChestID);
             string path = "Chests/Images";
 
-            Image_Chest.sprite = ManagerResources.GetSpriteByName(path, prefabName);
+            Image_Chest.sprite = ManagerResources.GetSpriteByName(path, spriteName);
             gameObject.SetActive(true);
         }
         else
