@@ -447,7 +447,7 @@ public class PanelOpenChestReal : MonoBehaviour
 
 			// Recorded as a coin source with item type "fromchest" and the chest id as the item
 			// id.
-			GameAnalytics.NewResourceEvent(GAResourceFlowType.Source, "Coins", (float)_dataPrice.value, "fromchest", _dataWonChest.ChestID.ToString());
+			GameAnalytics.NewResourceEvent(GAResourceFlowType.Source, "Coins", _dataPrice.value, "fromchest", _dataWonChest.ChestID.ToString());
 		}
 		else if (_dataPrice.rewardType == RewardTypes.RandCrystals)
 		{
@@ -458,7 +458,7 @@ public class PanelOpenChestReal : MonoBehaviour
 			Debug.Log("_dataPrice.value = " + _dataPrice.value);
 			Debug.Log("_dataWonChest.ChestID = " + _dataWonChest.ChestID);
 
-			GameAnalytics.NewResourceEvent(GAResourceFlowType.Source, "Crystals", (float)_dataPrice.value, "fromchest", _dataWonChest.ChestID.ToString());
+			GameAnalytics.NewResourceEvent(GAResourceFlowType.Source, "Crystals", _dataPrice.value, "fromchest", _dataWonChest.ChestID.ToString());
 		}
 	}
 
