@@ -380,7 +380,6 @@ public class ScrollLocations : MonoBehaviour
 
         for (int i = _selectedItemIndex - 1; i >= 0; i--)
         {
-            DataLocation location = ManagerGame.Instance.arrayLocations[i];
             DataTaskLive liveTask = ManagerGame.Instance.arrayLocations[i].DataLiveTask;
             if ((liveTask.State == TaskState.IDLE) || (liveTask.State == TaskState.ACTIVE))
                 return i;
@@ -399,7 +398,6 @@ public class ScrollLocations : MonoBehaviour
 
         for (int i = _selectedItemIndex + 1; i < numLocations; i++)
         {
-            DataLocation location = ManagerGame.Instance.arrayLocations[i];
             DataTaskLive liveTask = ManagerGame.Instance.arrayLocations[i].DataLiveTask;
             if ((liveTask.State == TaskState.IDLE) || (liveTask.State == TaskState.ACTIVE))
                 return i;
