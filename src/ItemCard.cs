@@ -53,9 +53,9 @@ public class ItemCard : MonoBehaviour
 	/// <summary>
 	/// Активна или нет
 	/// </summary>
-	public void EnableCard(bool bl = true)
+	public void EnableCard(bool enable = true)
 	{
-		Button_OpenCard.interactable = bl;
+		Button_OpenCard.interactable = enable;
 	}
 
 	/// <summary>
