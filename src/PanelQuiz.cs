@@ -240,9 +240,7 @@ public class PanelQuiz : SceneBase
 		}
 
 		int max = Mathf.Max(points);
-		int index = System.Array.IndexOf(points, max);
-
-		return index;
+		return System.Array.IndexOf(points, max);
 	}
 
 	//======================================================================
