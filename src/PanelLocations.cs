@@ -307,8 +307,8 @@ public class PanelLocations: SceneBase
 
 	private void SetNotifiers()
 	{
-		GO_NotifierLeft.SetActive(_scrollLocations.HasPrevLocationsActiveTasks() ? true : false);
-		GO_NotifierRight.SetActive(_scrollLocations.HasNextLocationsActiveTasks() ? true : false);
+		GO_NotifierLeft.SetActive(_scrollLocations.HasPrevLocationsActiveTasks());
+		GO_NotifierRight.SetActive(_scrollLocations.HasNextLocationsActiveTasks());
 	}
 
 	public void Trigger_ButtonClick_BuyWithCoins()
