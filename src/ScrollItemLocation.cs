@@ -325,7 +325,7 @@ public class ScrollItemLocation : MonoBehaviour
 				Text_TaskEnemiesKilled.text = dataTaskLive.EnemyCount + "/" + dataTaskLive.EnemyTotalCount;
 			}
 
-			// The chest sprite is set for any task state except ChestID0.
+			// The chest sprite is set for any task state unless ChestID is Chests.NO.
 			if (dataTaskLive.ChestID != Chests.NO)
 			{
 				Image_TaskChestIcon.sprite = ManagerResources.GetSpriteByName("Chests/Images", "chest_" + ManagerGame.Instance.ChestIDToIndex(dataTaskLive.ChestID));
@@ -426,10 +426,10 @@ public class ScrollItemLocation : MonoBehaviour
 			if( ManagerParams.CameraHalfWidth<xPos){
 				xPos = ManagerParams.CameraHalfWidth;
 			}
-			// Volume falls linearly from the centre. With a half-width of 5 and an x of 2, f is
+			// Volume falls linearly from the centre. With a half-width of 5 and an x of 2, volume is
 			// 0.6 before SoundMult is applied, and clamped positions give 0.
-			float f = 1.0f - xPos / ManagerParams.CameraHalfWidth;
-			_itemAudioSource.ChangeVolume (f * ScrollLocations.SoundMult);
+			float volume = 1.0f - xPos / ManagerParams.CameraHalfWidth;
+			_itemAudioSource.ChangeVolume (volume * ScrollLocations.SoundMult);
 		}
 	}
 
@@ -450,9 +450,9 @@ public class ScrollItemLocation : MonoBehaviour
 				if( ManagerParams.CameraHalfWidth<xPos){
 					xPos = ManagerParams.CameraHalfWidth;
 				}
-				float f = 1.0f - xPos / ManagerParams.CameraHalfWidth;
+				float volume = 1.0f - xPos / ManagerParams.CameraHalfWidth;
 				// The starting volume uses the same formula as Update, without SoundMult.
-				_itemAudioSource.ChangeVolume (f);
+				_itemAudioSource.ChangeVolume (volume);
 			}
 		}
 	}
