@@ -15,8 +15,8 @@ public class ButtonOther : MonoBehaviour
 	{		
 		// PlayerPrefs.GetInt returns 0 for a missing key, so the badge starts hidden until another
 		// state is saved.
-		int val = PlayerPrefs.GetInt("othersState");
-        SetState(val);
+		int state = PlayerPrefs.GetInt("othersState");
+        SetState(state);
     }
 
     public void Button_Click()
