@@ -64,22 +64,22 @@ public class PanelLevel : MonoBehaviour {
         _arrayChestsTowers = new List<int>();
         DataTower dataTower;
         // Spacing for each tower index; tower index 3 in a 10-tower level sits at 3 * 85 = 255.
-        float num = _lineWidth / dataLevel.ArrayTowers.Count;
+        float towerSpacing = _lineWidth / dataLevel.ArrayTowers.Count;
         for (int i = 0; i < this.dataLevel.ArrayTowers.Count; i++) {
             dataTower = dataLevel.ArrayTowers[i];
             if (dataTower.HasChest) {
                 Chests chestID = dataTower.ChestID;
-                GameObject gameObject = Instantiate(prefabChest, GO_ContainerChests.transform);
-                gameObject.transform.localPosition = new Vector3(num * (float)dataTower.TowerIndex, 0f, 0f);
-                ItemChestOnLine component = gameObject.GetComponent<ItemChestOnLine>();
-                component.SetChest(chestID);
+                GameObject chestObject = Instantiate(prefabChest, GO_ContainerChests.transform);
+                chestObject.transform.localPosition = new Vector3(towerSpacing * (float)dataTower.TowerIndex, 0f, 0f);
+                ItemChestOnLine chestMarker = chestObject.GetComponent<ItemChestOnLine>();
+                chestMarker.SetChest(chestID);
                 // Taken chests are dimmed to alpha 0.65, and untaken ones are fully opaque.
                 if (dataTower.ChestTaken) {
-                    component.canvasGroup.alpha = 0.65f;
+                    chestMarker.canvasGroup.alpha = 0.65f;
                 } else {
-                    component.canvasGroup.alpha = 1f;
+                    chestMarker.canvasGroup.alpha = 1f;
                 }
-                _arrayChests.Add(component);
+                _arrayChests.Add(chestMarker);
                 _arrayChestsTowers.Add(dataTower.TowerIndex);
             } else {
                 
@@ -100,21 +100,21 @@ public class PanelLevel : MonoBehaviour {
         _arrayChests = new List<ItemChestOnLine>();
         _arrayChestsTowers = new List<int>();
         DataTower dataTower;
-        float num = _lineWidth / dataLevel.ArrayTowers.Count;
+        float towerSpacing = _lineWidth / dataLevel.ArrayTowers.Count;
         for (int i = 0; i < this.dataLevel.ArrayTowers.Count; i++) {
             dataTower = dataLevel.ArrayTowers[i];
             if (dataTower.HasChest) {
                 Chests chestID = dataTower.ChestID;
-                GameObject gameObject = Instantiate(prefabChest, GO_ContainerChests.transform);
-                gameObject.transform.localPosition = new Vector3(num * (float)dataTower.TowerIndex, 0f, 0f);
-                ItemChestOnLine component = gameObject.GetComponent<ItemChestOnLine>();
-                component.SetChest(chestID);
+                GameObject chestObject = Instantiate(prefabChest, GO_ContainerChests.transform);
+                chestObject.transform.localPosition = new Vector3(towerSpacing * (float)dataTower.TowerIndex, 0f, 0f);
+                ItemChestOnLine chestMarker = chestObject.GetComponent<ItemChestOnLine>();
+                chestMarker.SetChest(chestID);
                 if (dataTower.ChestTaken) {
-                    component.canvasGroup.alpha = 0.65f;
+                    chestMarker.canvasGroup.alpha = 0.65f;
                 } else {
-                    component.canvasGroup.alpha = 1f;
+                    chestMarker.canvasGroup.alpha = 1f;
                 }
-                _arrayChests.Add(component);
+                _arrayChests.Add(chestMarker);
                 _arrayChestsTowers.Add(dataTower.TowerIndex);
             } else {
                 
@@ -170,11 +170,10 @@ public class PanelLevel : MonoBehaviour {
     /// </summary>
     public void UpdateChests() {
         int count = -1;
-        for (int num = 0; num < dataLevel.ArrayTowers.Count; num++) {
-            DataTower dataTower = dataLevel.ArrayTowers[num];
+        for (int i = 0; i < dataLevel.ArrayTowers.Count; i++) {
+            DataTower dataTower = dataLevel.ArrayTowers[i];
             if (dataTower.HasChest) {
                 count++;
-                Chests chestID = dataTower.ChestID;
                 ItemChestOnLine itemChestOnLine = _arrayChests[count];
                 if (dataTower.ChestTaken) {
                     itemChestOnLine.canvasGroup.alpha = 0.65f;
@@ -198,21 +197,20 @@ public class PanelLevel : MonoBehaviour {
                 ItemChestOnLine itemChestOnLine = _arrayChests[i];
                 itemChestOnLine.canvasGroup.alpha = 1f;
                 iTween.ValueTo(itemChestOnLine.gameObject, iTween.Hash("from", ManagerParams.ChestScaleOnLevelLine, "to", ManagerParams.ChestScaleOnLevelLine * 2f, "time", 0.2f, "easetype", iTween.EaseType.easeInBounce, "onupdate", new Action<float>(delegate(float newValue) {
-                    float num = newValue;
-                    itemChestOnLine.gameObject.transform.localScale = new Vector3(num, num, num);
+                    itemChestOnLine.gameObject.transform.localScale = new Vector3(newValue, newValue, newValue);
                 }), "onComplete", new Action(delegate {
                     // This fade tween is attached to the panel object, although its closure writes
                     // to the chest it captured.
                     iTween.ValueTo(gameObject, iTween.Hash("from", 1f, "to", 0.4f, "time", 0.15f, "delay", 0.5f, "easetype", iTween.EaseType.linear, "onupdate", new Action<float>(delegate(float newValue) {
-                        float num = newValue;
-                        itemChestOnLine.canvasGroup.alpha = num;
+                        float scale = newValue;
+                        itemChestOnLine.canvasGroup.alpha = newValue;
                         // Maps alpha 1..0.4 onto 1..0, so the scale runs from twice the base down
                         // to the base; for example, alpha 0.7 gives (0.7 - 0.4) / 0.6 = 0.5, which
                         // is 1.5 times the base.
-                        num -= 0.4f;
-                        num /= 0.6f;
-                        num = ManagerParams.ChestScaleOnLevelLine + ManagerParams.ChestScaleOnLevelLine * num;
-                        itemChestOnLine.gameObject.transform.localScale = new Vector3(num, num, num);
+                        scale -= 0.4f;
+                        scale /= 0.6f;
+                        scale = ManagerParams.ChestScaleOnLevelLine + ManagerParams.ChestScaleOnLevelLine * scale;
+                        itemChestOnLine.gameObject.transform.localScale = new Vector3(scale, scale, scale);
                     }), "onComplete", new Action(delegate {
                         SetColor(new Color(1f, 1f, 1f));
                     })));
@@ -242,17 +240,17 @@ public class PanelLevel : MonoBehaviour {
     public void SetToGameState(bool anim) {
         PlayerCurrent.SetActive(true);
         PlayerKilled.SetActive(false);
-        CanvasGroup gOContentCanvasGroup = GO_Content.GetComponent<CanvasGroup>();
-        gOContentCanvasGroup.alpha = 0f;
+        CanvasGroup contentGroup = GO_Content.GetComponent<CanvasGroup>();
+        contentGroup.alpha = 0f;
         if (anim) {
             GO_Content.GetComponent<RectTransform>().anchoredPosition = new Vector2(0f, 0f);
             iTween.ValueTo(gameObject, iTween.Hash("from", 0f, "to", 1f, "time", 0.2f, "delay", 0.3f, "easetype", iTween.EaseType.linear, "onupdate", new Action<float>(delegate(float newValue) {
-                gOContentCanvasGroup.alpha = newValue;
+                contentGroup.alpha = newValue;
             }), "onComplete", new Action(delegate {
                 
             })));
         } else {
-            gOContentCanvasGroup.alpha = 1f;
+            contentGroup.alpha = 1f;
             GO_Content.GetComponent<RectTransform>().anchoredPosition = new Vector2(0f, 0f);
         }
     }
@@ -264,15 +262,15 @@ public class PanelLevel : MonoBehaviour {
     public void SetToFinishState() {
         PlayerCurrent.SetActive(false);
         PlayerKilled.SetActive(true);
-        CanvasGroup gOContentCanvasGroup = GO_Content.GetComponent<CanvasGroup>();
-        RectTransform component = GO_Content.GetComponent<RectTransform>();
-        component.anchoredPosition = new Vector2(0f, 0f);
+        CanvasGroup contentGroup = GO_Content.GetComponent<CanvasGroup>();
+        RectTransform contentRect = GO_Content.GetComponent<RectTransform>();
+        contentRect.anchoredPosition = new Vector2(0f, 0f);
         iTween.ValueTo(gameObject, iTween.Hash("from", 1f, "to", 0f, "time", 0.2f, "easetype", iTween.EaseType.linear, "onupdate", new Action<float>(delegate(float newValue) {
-            gOContentCanvasGroup.alpha = newValue;
+            contentGroup.alpha = newValue;
         }), "onComplete", new Action(delegate {
             iTween.ValueTo(gameObject, iTween.Hash("from", 0f, "to", 1f, "time", 0.2f, "easetype", iTween.EaseType.linear, "delay", 0.3f, "onupdate", new Action<float>(delegate(float newValue) {
-                gOContentCanvasGroup.alpha = newValue;
-                component.anchoredPosition = new Vector2(0f, 333f * newValue);
+                contentGroup.alpha = newValue;
+                contentRect.anchoredPosition = new Vector2(0f, 333f * newValue);
             }), "onComplete", new Action(delegate {
                 
             })));
@@ -295,8 +293,7 @@ public class PanelLevel : MonoBehaviour {
             // _lineWidth times the fraction.
             float p1 = PlayerPoint.anchoredPosition.x / _lineWidth;
             iTween.ValueTo(gameObject, iTween.Hash("from", p1, "to", p, "time", time, "delay", 0.3f, "easetype", iTween.EaseType.linear, "onupdate", new Action<float>(delegate(float newValue) {
-                float num = newValue;
-                SetToLine(num);
+                SetToLine(newValue);
             }), "onComplete", new Action(delegate {
                 
             })));
@@ -318,11 +315,11 @@ public class PanelLevel : MonoBehaviour {
     /// existing image colour, not from the color argument.
     /// </summary>
     public void SetColor(Color color) {
-        Image component = PlayerKilled.GetComponent<Image>();
-        float a = component.color.a;
-        component.color = new Color(color.r, color.g, color.b, a);
-        Image component2 = PlayerCurrent.GetComponent<Image>();
-        a = component2.color.a;
-        component2.color = new Color(color.r, color.g, color.b, a);
+        Image killedImage = PlayerKilled.GetComponent<Image>();
+        float a = killedImage.color.a;
+        killedImage.color = new Color(color.r, color.g, color.b, a);
+        Image currentImage = PlayerCurrent.GetComponent<Image>();
+        a = currentImage.color.a;
+        currentImage.color = new Color(color.r, color.g, color.b, a);
     }
 }
