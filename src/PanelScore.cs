@@ -51,12 +51,12 @@ public class PanelScore : MonoBehaviour {
         // The scale runs 1, then 1.3, then 1; halfway up, newValue 0.5 gives 1.15.
         iTween.Stop(GO_Content);
         iTween.ValueTo(GO_Content, iTween.Hash("from", 0f, "to", 1f, "time", 0.2f, "easetype", iTween.EaseType.linear, "onupdate", new Action<float>(delegate(float newValue) {
-            float num = 1f + 0.3f * newValue;
-            GO_Content.transform.localScale = new Vector3(num, num, num);
+            float scale = 1f + 0.3f * newValue;
+            GO_Content.transform.localScale = new Vector3(scale, scale, scale);
         }), "onComplete", new Action(delegate {
             iTween.ValueTo(GO_Content, iTween.Hash("from", 1f, "to", 0f, "time", 0.2f, "easetype", iTween.EaseType.linear, "onupdate", new Action<float>(delegate(float newValue) {
-                float num = 1f + 0.3f * newValue;
-                GO_Content.transform.localScale = new Vector3(num, num, num);
+                float scale = 1f + 0.3f * newValue;
+                GO_Content.transform.localScale = new Vector3(scale, scale, scale);
             }), "onComplete", new Action(delegate {
                 
             })));
