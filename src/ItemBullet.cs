@@ -23,7 +23,7 @@ public class ItemBullet : MonoBehaviour{
 
 	private BulletState _state = BulletState.PASSIVE;
 	/// <summary>
-	/// Set through SetChestID. A Body or Head overlap with a character on the shooter's side
+	/// Set through SetCharID. A Body or Head overlap with a character on the shooter's side
 	/// (CanHit, by the bullet's tag) is ignored, so a bullet passes through its own shooter.
 	/// </summary>
 	private Chars _charID;
@@ -99,7 +99,7 @@ public class ItemBullet : MonoBehaviour{
 		}
 	}
 
-	public void SetChestID(Chars charID){
+	public void SetCharID(Chars charID){
 		_charID = charID;
 	}
 

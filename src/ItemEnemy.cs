@@ -129,7 +129,7 @@ public class ItemEnemy : Character{
 		_itemSpell.isEnemy = true;
 		_itemSpell.CallBackFinish += CallBackFinishSpell;
 		_itemSpell.spellID = spellID;
-		_itemSpell.SetChestID(charID);
+		_itemSpell.SetCharID(charID);
 	}
 
 	private void CallBackFinishSpell(BulletCallBack v, ItemBullet itemBullet){

@@ -438,7 +438,7 @@ public class ItemPlayer : Character
         var go = Instantiate(go_res);
         _itemSpell = go.GetComponent<ItemSpell>();
         _itemSpell.CallBackFinish += CallBackFinishSpell;
-        _itemSpell.SetChestID(charID);
+        _itemSpell.SetCharID(charID);
         _itemSpell.spellID = spellID;
     }
 

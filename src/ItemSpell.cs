@@ -43,7 +43,7 @@ public class ItemSpell : MonoBehaviour {
         }
     }
 
-    public void SetChestID(Chars charID) {
+    public void SetCharID(Chars charID) {
         _charID = charID; 
     }
 
@@ -69,7 +69,7 @@ public class ItemSpell : MonoBehaviour {
             itemBullet = CreateBullet();
         }
         _arrayLive.Add(itemBullet);
-        itemBullet.SetChestID(_charID);
+        itemBullet.SetCharID(_charID);
         itemBullet.Activate(angle, power, vec3, spellID, isEnemy);
     }
 
