@@ -212,13 +212,13 @@ public class ItemBullet : MonoBehaviour{
 		reffParticleHitBonus.TriggerAction();
 	}
 
-	public void EnableVisual(bool bl){
+	public void EnableVisual(bool visible){
 		if(this.GetComponent<SpriteRenderer>() != null){
-			this.GetComponent<SpriteRenderer>().enabled = bl;
+			this.GetComponent<SpriteRenderer>().enabled = visible;
 		}
 
 		if(this.GetComponent<Collider2D>() != null){
-			this.GetComponent<Collider2D>().enabled = bl;
+			this.GetComponent<Collider2D>().enabled = visible;
 		}
 	}
 
@@ -234,16 +234,16 @@ public class ItemBullet : MonoBehaviour{
 		// Each frame moves the bullet by velocity times 1.9 times deltaTime, so velocityX 2 at
 		// deltaTime 0.02 moves it 0.076 in x.
 		float speedK = 1.9f;
-		float vec3Z = Time.deltaTime * speedK;
+		float stepTime = Time.deltaTime * speedK;
 
-		_xValue += (_velocityX * vec3Z);
-		_yValue += (_velocityY * vec3Z);
+		_xValue += (_velocityX * stepTime);
+		_yValue += (_velocityY * stepTime);
 
-		float makePrev_xValue = _xValue - _prevXValue;
-		float makePrev_yValue = _yValue - _prevYValue;
+		float deltaX = _xValue - _prevXValue;
+		float deltaY = _yValue - _prevYValue;
 		// The heading comes from this frame's displacement, so the sprite turns to follow the arc
 		// as gravity bends it.
-		_angleBullet = Mathf.Atan2(makePrev_yValue, makePrev_xValue) * 180 / Mathf.PI;
+		_angleBullet = Mathf.Atan2(deltaY, deltaX) * 180 / Mathf.PI;
 
 		_prevXValue = _xValue;
 		_prevYValue = _yValue;
