@@ -95,7 +95,7 @@ public class ItemEnemy : Character{
 		_goHead = _goChar.transform.Find("Collider_head").gameObject;
 		_goBody = _goChar.transform.Find("Collider_body").gameObject;
 		
-		_animator = _goChar.GetComponent<Animator>() as Animator;
+		_animator = _goChar.GetComponent<Animator>();
 		_animator.enabled = true;
 		this.SetCharacterState(CharAnimationState.Idle);
 	}
@@ -132,17 +132,17 @@ public class ItemEnemy : Character{
 		_itemSpell.SetCharID(charID);
 	}
 
-	private void CallBackFinishSpell(BulletCallBack v, ItemBullet itemBullet){
+	private void CallBackFinishSpell(BulletCallBack outcome, ItemBullet itemBullet){
 		// On a head hit the shoot sound is stopped with its remaining time: a 2.0 s clip at 0.5 s
 		// of playback passes 1.5.
-		if(v == BulletCallBack.Head){
+		if(outcome == BulletCallBack.Head){
 
             ItemAudioSource iaSource = ManagerSounds.GetItemAudioSource(_soundIDShoot);
             if (iaSource != null)
             {
                 if (iaSource.state != ItemAudioState.NONE)
                 {
-                    float timeSoundIn = (float)iaSource.dataSound.sound.length - iaSource.source.time;
+                    float timeSoundIn = iaSource.dataSound.sound.length - iaSource.source.time;
                     iaSource.StopSound(timeSoundIn);
                     _soundIDShoot = -1;
                 }

@@ -308,18 +308,18 @@ public class ItemPlayer : Character
             _trWandPlace = null;
         }
 
-        var go_res = Resources.Load<GameObject>("Chars/Prefabs/ItemChar_" + charID);
-        _goChar = Instantiate(go_res, transform);
+        var prefab = Resources.Load<GameObject>("Chars/Prefabs/ItemChar_" + charID);
+        _goChar = Instantiate(prefab, transform);
 
         Transform trCharBottom = _goChar.transform.Find("Point_Bottom");
 
         Point_Center = _goChar.transform.Find("Point_Center");
 
-        float scl = _goChar.transform.localScale.y;
+        float scale = _goChar.transform.localScale.y;
         // Offsets the model so its Point_Bottom lands on this transform's origin, scaled by the
         // model's y scale. For example, a bottom at (0.2, -1.5) with scale 2 gives a local
         // position of (-0.4, 3).
-        _goChar.transform.localPosition = new Vector3(trCharBottom.localPosition.x * -1 * scl, trCharBottom.localPosition.y * -1 * scl, 0);
+        _goChar.transform.localPosition = new Vector3(trCharBottom.localPosition.x * -1 * scale, trCharBottom.localPosition.y * -1 * scale, 0);
 
         // The shield is kept on the same offset as the model.
         Item_Shield.transform.localPosition = _goChar.transform.localPosition;
@@ -402,8 +402,8 @@ public class ItemPlayer : Character
             _itemWand = null;
         }
 
-        var go_res = Resources.Load<GameObject>("Wands/Game/Prefabs/Wand_" + wandID);
-        var go = Instantiate(go_res, _trWandPlace.parent);
+        var prefab = Resources.Load<GameObject>("Wands/Game/Prefabs/Wand_" + wandID);
+        var go = Instantiate(prefab, _trWandPlace.parent);
         _itemWand = go.GetComponent<ItemWand>();
         _itemWand.SetToPosition(_trWandPlace.position);
 
@@ -411,8 +411,8 @@ public class ItemPlayer : Character
 
         // The scale is the inverse of the model's x scale. A model at 2 gives the wand 0.5, which
         // cancels the enlargement.
-        float scl = 1f / _goChar.transform.localScale.x;
-        _itemWand.transform.localScale = new Vector3(scl, scl, 1);
+        float scale = 1f / _goChar.transform.localScale.x;
+        _itemWand.transform.localScale = new Vector3(scale, scale, 1);
 
         // The marker rides with the wand, distanceFromTop further along local x than the wand's
         // target point, with its world rotation cleared.
@@ -434,8 +434,8 @@ public class ItemPlayer : Character
             _itemSpell = null;
         }
 
-        var go_res = Resources.Load<GameObject>("Spells/Prefabs/ItemSpell_" + spellID);
-        var go = Instantiate(go_res);
+        var prefab = Resources.Load<GameObject>("Spells/Prefabs/ItemSpell_" + spellID);
+        var go = Instantiate(prefab);
         _itemSpell = go.GetComponent<ItemSpell>();
         _itemSpell.CallBackFinish += CallBackFinishSpell;
         _itemSpell.SetCharID(charID);
@@ -448,48 +448,48 @@ public class ItemPlayer : Character
     /// example, a 1.2 s clip at 0.5 s passes 0.7. Only Body and Head count as hits and are reported
     /// to SceneGame.
     /// </summary>
-    void CallBackFinishSpell(BulletCallBack v, ItemBullet itemBullet)
+    void CallBackFinishSpell(BulletCallBack outcome, ItemBullet itemBullet)
     {
         _bulletCount--;
-        Debug.Log("BulletCallBack = " + v);
+        Debug.Log("BulletCallBack = " + outcome);
 
-        if ( v == BulletCallBack.Wall) {
+        if ( outcome == BulletCallBack.Wall) {
             ItemAudioSource sourceAudio = ManagerSounds.GetItemAudioSource(_soundIDShoot);
             if (sourceAudio != null) {
                 if (sourceAudio.state != ItemAudioState.NONE) {
-                    float tim = sourceAudio.dataSound.sound.length - sourceAudio.source.time;
-                    sourceAudio.StopSound(tim);
+                    float remainingTime = sourceAudio.dataSound.sound.length - sourceAudio.source.time;
+                    sourceAudio.StopSound(remainingTime);
                     _soundIDShoot = -1;
                 }
             }
             ManagerMessage.TimeStamp_HitWall();
-        } else if (v == BulletCallBack.Body) {
+        } else if (outcome == BulletCallBack.Body) {
             _enemyHits++;
             ItemAudioSource sourceAudio = ManagerSounds.GetItemAudioSource(_soundIDShoot);
             if (sourceAudio != null) {
                 if (sourceAudio.state != ItemAudioState.NONE) {
-                    float tim = sourceAudio.dataSound.sound.length - sourceAudio.source.time;
-                    sourceAudio.StopSound(tim);
+                    float remainingTime = sourceAudio.dataSound.sound.length - sourceAudio.source.time;
+                    sourceAudio.StopSound(remainingTime);
                     _soundIDShoot = -1;
                 }
             }
             ManagerMessage.TimeStamp_Hit();
             ManagerSounds.PlayEffect("enemy_death_" + Random.Range(1, 3));
             SceneGame.Instance.CallBackPlayer("BulletHit", "Body", itemBullet);
-        } else if (v == BulletCallBack.Head) {
+        } else if (outcome == BulletCallBack.Head) {
             _enemyHits++;
             ItemAudioSource sourceAudio = ManagerSounds.GetItemAudioSource(_soundIDShoot);
             if (sourceAudio != null) {
                 if (sourceAudio.state != ItemAudioState.NONE) {
-                    float tim = sourceAudio.dataSound.sound.length - sourceAudio.source.time;
-                    sourceAudio.StopSound(tim);
+                    float remainingTime = sourceAudio.dataSound.sound.length - sourceAudio.source.time;
+                    sourceAudio.StopSound(remainingTime);
                     _soundIDShoot = -1;
                 }
             }
             ManagerMessage.TimeStamp_Hit();
             ManagerSounds.PlayEffect("enemy_death_" + Random.Range(1, 3));
             SceneGame.Instance.CallBackPlayer("BulletHit", "Head", itemBullet);
-        } else if (v == BulletCallBack.Out) {
+        } else if (outcome == BulletCallBack.Out) {
             ManagerMessage.TimeStamp_Miss();
         }
 

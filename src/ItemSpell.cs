@@ -77,12 +77,12 @@ public class ItemSpell : MonoBehaviour {
     /// The bullet returns to the pool before the owner is told, so the owner can fire again at
     /// once.
     /// </summary>
-    public void CallBackBullet(BulletCallBack v, ItemBullet itemBullet)
+    public void CallBackBullet(BulletCallBack outcome, ItemBullet itemBullet)
     {
         _arrayLive.Remove(itemBullet);
         _arrayLib.Add(itemBullet);
         if (CallBackFinish != null) {
-            CallBackFinish(v, itemBullet);
+            CallBackFinish(outcome, itemBullet);
         }
     }
 }
