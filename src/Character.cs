@@ -36,7 +36,7 @@ public class Character : MonoBehaviour
 		}
 	}
 
-	public virtual void Hit(BulletCallBack hitPlace, Spells _spellID){}
+	public virtual void Hit(BulletCallBack hitPlace, Spells spellID){}
 
 	public virtual void SetCharacterState(CharAnimationState newState)
 	{

@@ -16,7 +16,6 @@ public class ItemStandTower : ItemStand {
 	    defaultPosition = position;
         transform.position = position;
         _height = Mathf.Abs(ManagerParams.YValue - defaultPosition.y);
-        float columnYCut = this.columnYCut;
         _xValue = position.x;
 
         // Height 5, column offset 0.5 and columnYCut 0.3 give a column of 4.2 and a bottom at
