@@ -313,8 +313,8 @@ public class SceneGame : MonoBehaviour {
 
         // Always uses the first enemy stand, so the tutorial layout is the same each time.
         GameObject prefabStand = background.arrayPrefabEnemyStand[0];
-        GameObject GO_StandInstance = Instantiate(prefabStand, transform);
-        ItemStand tempStand = GO_StandInstance.GetComponent<ItemStand>();
+        GameObject standObject = Instantiate(prefabStand, transform);
+        ItemStand tempStand = standObject.GetComponent<ItemStand>();
         Chars charID = Chars.voldemort;
         DataChar dataChar = ManagerGame.Instance.GetCharByID(charID);
         Wands wandID = dataChar.CurrentWandID;
@@ -463,9 +463,9 @@ public class SceneGame : MonoBehaviour {
         // The prefab is looked up by name under Resources, so every location needs a background
         // prefab named after its ID.
         GameObject prefab = Resources.Load<GameObject>("Locations/Prefabs/Background_" + locationID);
-        var temp = Instantiate(prefab, transform);
-        temp.transform.position = new Vector3(-6.21f, -11.04f, 0);
-        background = temp.GetComponent<BaseBackground>();
+        var backgroundObject = Instantiate(prefab, transform);
+        backgroundObject.transform.position = new Vector3(-6.21f, -11.04f, 0);
+        background = backgroundObject.GetComponent<BaseBackground>();
         // Gives the background the camera's x at load time as its reference for later
         // FallowCameraX calls.
         background.SetCameraOffset(Camera.main.transform.position.x);
@@ -528,8 +528,8 @@ public class SceneGame : MonoBehaviour {
         ItemEnemy tempItemEnemy;
 
         if (_arrayItemEnemyLib.Count == 0) {
-            var active = Instantiate(prefabEnemy, transform);
-            tempItemEnemy = active.GetComponent<ItemEnemy>();
+            var enemyObject = Instantiate(prefabEnemy, transform);
+            tempItemEnemy = enemyObject.GetComponent<ItemEnemy>();
         } else {
             tempItemEnemy = _arrayItemEnemyLib[0];
             _arrayItemEnemyLib.RemoveAt(0);
@@ -586,8 +586,8 @@ public class SceneGame : MonoBehaviour {
 
         int index = Random.Range(0, background.arrayPrefabEnemyStand.Count);
         GameObject prefabStand = background.arrayPrefabEnemyStand[index];
-        GameObject GO_StandInstance = Instantiate(prefabStand, transform);
-        ItemStand tempStand = GO_StandInstance.GetComponent<ItemStand>();
+        GameObject standObject = Instantiate(prefabStand, transform);
+        ItemStand tempStand = standObject.GetComponent<ItemStand>();
 
         Chars charID;
         if (GameParams.Instance.usingParams) {
@@ -615,8 +615,8 @@ public class SceneGame : MonoBehaviour {
 
         // Chests already taken on an earlier run are not spawned again.
         if (tempDataTower.HasChest && !tempDataTower.ChestTaken) {
-            GameObject active = Instantiate(prefabChest, transform);
-            tempItemEnemy.rewardChest = active.GetComponent<ItemChestToTake>();
+            GameObject chestObject = Instantiate(prefabChest, transform);
+            tempItemEnemy.rewardChest = chestObject.GetComponent<ItemChestToTake>();
             // The chest is placed at a fixed offset from the enemy's x.
             tempItemEnemy.rewardChest.SetChest(tempDataTower, tempItemEnemy.transform.position.x + ManagerParams.ChestPlaceUnderTower);
             // When the chest reports back, its callback is dropped and the chest counter
@@ -682,8 +682,8 @@ public class SceneGame : MonoBehaviour {
     private void TaskChestGo(Chests chestID) {
         ManagerSounds.PlayEffect("fx_success1");
 
-        GameObject prefab = Instantiate(prefabChest, Camera.main.transform);
-        var rewardChest = prefab.GetComponent<ItemChestToTake>();
+        GameObject chestObject = Instantiate(prefabChest, Camera.main.transform);
+        var rewardChest = chestObject.GetComponent<ItemChestToTake>();
         Vector3 fromPos = Camera.main.transform.InverseTransformPoint(Panel_Task.transform.position);
         rewardChest.SetChest(chestID, fromPos);
         // The reward is recorded for the live task before the animation, so it counts even if the
@@ -947,8 +947,8 @@ public class SceneGame : MonoBehaviour {
     /// </summary>
     public PanelBoostsInGame CreatePanelBoosts() {
         if (_panelBoostsInGame == null) {
-            var prefab = Instantiate(prefabPanelBoostsInGame, GO_Content.transform);
-            _panelBoostsInGame = prefab.GetComponent<PanelBoostsInGame>();
+            var panelObject = Instantiate(prefabPanelBoostsInGame, GO_Content.transform);
+            _panelBoostsInGame = panelObject.GetComponent<PanelBoostsInGame>();
         }
         _panelBoostsInGame.Activate();
         return _panelBoostsInGame;
