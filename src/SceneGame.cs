@@ -480,8 +480,8 @@ public class SceneGame : MonoBehaviour {
     public void LoadNewPlayer(Vector3 position, Chars charID, Wands wandID, Spells spellID) {
         int index = Random.Range(0, background.arrayPrefabPlayerStand.Count);
         GameObject prefabStand = background.arrayPrefabPlayerStand[index];
-        GameObject tempStand = Instantiate(prefabStand, transform);
-        ItemStand tempItemStand = tempStand.GetComponent<ItemStand>();
+        GameObject standObject = Instantiate(prefabStand, transform);
+        ItemStand tempItemStand = standObject.GetComponent<ItemStand>();
 
         // Tall tower stands lift the player by 0.3 units so the character stands on top.
         if (tempItemStand.standType == StandType.TallTower) {
