@@ -26,8 +26,8 @@ public class ItemCoin : MonoBehaviour{
 		this.transform.position = point;
 
 		arrayPoints = new List<DataCoinMove>();
-		foreach (DataCoinMove i in list) {
-			arrayPoints.Add(i);
+		foreach (DataCoinMove move in list) {
+			arrayPoints.Add(move);
 		}
 		index = 0;
 
