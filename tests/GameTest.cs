@@ -56,4 +56,14 @@ public abstract class GameTest
 	}
 
 	protected static T Field<T>(object target, string name) => Scenes.Get<T>(target, name);
+
+	/// <summary>A loopback port that nothing listens on at the moment.</summary>
+	protected static int FreePort()
+	{
+		var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+		listener.Start();
+		int port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
+		listener.Stop();
+		return port;
+	}
 }

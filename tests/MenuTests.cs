@@ -291,15 +291,6 @@ public class MenuTests : GameTest
 		}
 	}
 
-	static int FreePort()
-	{
-		var listener = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
-		listener.Start();
-		int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-		listener.Stop();
-		return port;
-	}
-
 	[Fact]
 	public void SuggestAnIdeaPostsTheFormToTheServerThanksAndCloses()
 	{

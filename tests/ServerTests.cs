@@ -3,7 +3,6 @@
 using System;
 using System.Collections.Generic;
 using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using System.Threading.Tasks;
 using UnityEngine;
@@ -21,10 +20,7 @@ public class ServerTests : GameTest
 
 		public SettingsServer(bool listen = true)
 		{
-			var probe = new TcpListener(IPAddress.Loopback, 0);
-			probe.Start();
-			int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-			probe.Stop();
+			int port = FreePort();
 			Environment.SetEnvironmentVariable("GAME_SERVER_HOST", "127.0.0.1:" + port);
 			if (!listen) return;
 			_listener.Prefixes.Add("http://127.0.0.1:" + port + "/");

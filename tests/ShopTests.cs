@@ -295,10 +295,7 @@ public class ShopTests : GameTest
 	public void TheSpecialOfferAndTheCoinsForBoostsOfferStartTheirInAppPurchaseAndCloseWhenItIsPaidOrClosed()
 	{
 		// The offer's background comes from a fixed web address: it goes to a closed local port instead.
-		var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-		probe.Start();
-		string host = "127.0.0.1:" + ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
-		probe.Stop();
+		string host = "127.0.0.1:" + FreePort();
 		string saved = Environment.GetEnvironmentVariable("GAME_SERVER_HOST");
 		Environment.SetEnvironmentVariable("GAME_SERVER_HOST", host);
 		try
